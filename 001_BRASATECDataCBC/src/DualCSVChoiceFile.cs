@@ -146,11 +146,11 @@ namespace BRASATEC.Data.CBC
 
 						double[] adblResp = new double[iConcepts];
 						// Choices are 1-based concept numbers, so the value is shifted down by one
-						// to index the response array.
+						// to index the response array; 0 is no answer and marks no concept.
 						if (adblResponses[iRespIndex] >= 0 && adblResponses[iRespIndex] <= iConcepts)
 						{
 							int iConceptNum = Convert.ToInt32(adblResponses[iRespIndex]);
-							adblResp[iConceptNum - 1] = 1.0;
+							if (iConceptNum > 0) adblResp[iConceptNum - 1] = 1.0;
 							task.Responses = adblResp;
 						}
 						else
@@ -212,10 +212,10 @@ namespace BRASATEC.Data.CBC
 							}
 						}
 
-						// The added none concept's slot keeps 0; only the design's concepts take
-						// values from the row.
+						// Every concept, the added none included, takes its value from the row, as
+						// the expected count above assumes.
 						double[] adblResp = new double[c];
-						for (int i = 0; i < version[t].NumConcepts; i++)
+						for (int i = 0; i < c; i++)
 						{
 							adblResp[i] = adblResponses[iResp++];
 						}
@@ -311,7 +311,7 @@ namespace BRASATEC.Data.CBC
 						aenumCodings = new ConjointAttributes.AttributeCodingMethod[numAttributes];
 						for (int k = 0; k < numAttributes; k++)
 						{
-							aenumCodings[k] = ConjointAttributes.AttributeCodingMethod.Standard;
+							aenumCodings[k] = ConjointAttributes.AttributeCodingMethod.PartWorth;
 						}
 						bFirstVersion = true;
 					}
@@ -324,7 +324,7 @@ namespace BRASATEC.Data.CBC
 							{
 								// Once an attribute is non-numeric it stays so and later values
 								// are skipped.
-								if (aenumCodings[a] != ConjointAttributes.AttributeCodingMethod.NonNumeric)
+								if (aenumCodings[a] != ConjointAttributes.AttributeCodingMethod.UserSpecified)
 								{
 									double dblLevel = concept[a];
 									if (dblLevel >= 0 && dblLevel % 1 == 0)
@@ -335,7 +335,7 @@ namespace BRASATEC.Data.CBC
 									{
 										// A negative or fractional value marks the attribute
 										// non-numeric and clears its level count.
-										aenumCodings[a] = ConjointAttributes.AttributeCodingMethod.NonNumeric;
+										aenumCodings[a] = ConjointAttributes.AttributeCodingMethod.UserSpecified;
 										aiNumLevels[a] = 0;
 									}
 								}
@@ -352,7 +352,7 @@ namespace BRASATEC.Data.CBC
 			// levels, so all are made non-numeric.
 			for (int a = 0; a < aiNumLevels.Length && bAllTricks != false; a++)
 			{
-				if (aiNumLevels[a] > 1 || aenumCodings[a] != ConjointAttributes.AttributeCodingMethod.Standard)
+				if (aiNumLevels[a] > 1 || aenumCodings[a] != ConjointAttributes.AttributeCodingMethod.PartWorth)
 				{
 					bAllTricks = false;
 				}
@@ -361,7 +361,7 @@ namespace BRASATEC.Data.CBC
 			{
 				for (int a = 0; a < aenumCodings.Length; a++)
 				{
-					aenumCodings[a] = ConjointAttributes.AttributeCodingMethod.NonNumeric;
+					aenumCodings[a] = ConjointAttributes.AttributeCodingMethod.UserSpecified;
 				}
 			}
 		}

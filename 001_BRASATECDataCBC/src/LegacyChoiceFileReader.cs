@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
 using System.Text;
+using System.Globalization;
 using BRASATEC.Data.ConjointAttributes;
 using BRASATEC.Application;
-using CBCData;
 
 namespace BRASATEC.Data.CBC
 {
@@ -182,7 +182,7 @@ namespace BRASATEC.Data.CBC
                         throw new Exception(string.Format("The demographic {0} on line {1}, position {2} is not valid.",
                             strCurTok, filData.Line, filData.Token));
                     }
-                    oValues.Add(Convert.ToDouble(strCurTok));
+                    oValues.Add(Convert.ToDouble(strCurTok, CultureInfo.InvariantCulture));
                 }
                 resp.Demographics = oValues.ToArray();
             }
@@ -225,7 +225,7 @@ namespace BRASATEC.Data.CBC
                             }
                             // The indexer writes into the Concepts matrix just allocated above, so
                             // the allocation must precede this loop.
-                            curTask[iConcept, iAttr] = Convert.ToDouble(strCurTok);
+                            curTask[iConcept, iAttr] = Convert.ToDouble(strCurTok, CultureInfo.InvariantCulture);
                         }
 
                         // Get the response value for this concept
@@ -235,7 +235,7 @@ namespace BRASATEC.Data.CBC
                             throw new Exception(string.Format("The response {0} on line {1}, position {2} is not valid.",
                                 strCurTok, filData.Line, filData.Token));
                         }
-                        curTask.Responses[iConcept] = Convert.ToDouble(strCurTok);
+                        curTask.Responses[iConcept] = Convert.ToDouble(strCurTok, CultureInfo.InvariantCulture);
                     }
                 }
                 else
@@ -278,7 +278,7 @@ namespace BRASATEC.Data.CBC
                                 throw new Exception(string.Format("The value {0} on line {1}, position {2} is not valid.",
                                     strCurTok, filData.Line, filData.Token));
                             }
-                            curTask[iRow, iCol] = Convert.ToDouble(strCurTok);
+                            curTask[iRow, iCol] = Convert.ToDouble(strCurTok, CultureInfo.InvariantCulture);
                         }
                     }
 
@@ -601,7 +601,7 @@ namespace BRASATEC.Data.CBC
                         aenumCodings = new AttributeCodingMethod[iTotalAttributes];
                         for (int iLoop = 0; iLoop < iTotalAttributes; iLoop++)
                         {
-                            aenumCodings[iLoop] = AttributeCodingMethod.Quantitative;
+                            aenumCodings[iLoop] = AttributeCodingMethod.PartWorth;
                         }
                     }
 
@@ -614,7 +614,7 @@ namespace BRASATEC.Data.CBC
                             for (int iCol = 0; iCol < oCurTask.NumAttributes; iCol++)
                             {
                                 // Only deal with values if the attribute is still quantitative
-                                if (aenumCodings[iCol] != AttributeCodingMethod.Discrete)
+                                if (aenumCodings[iCol] != AttributeCodingMethod.UserSpecified)
                                 {
                                     double dValue = oCurTask.Concepts[iRow, iCol];
                                     if (dValue % 1 == 0)
@@ -626,7 +626,7 @@ namespace BRASATEC.Data.CBC
                                     }
                                     else
                                     {
-                                        aenumCodings[iCol] = AttributeCodingMethod.Discrete;
+                                        aenumCodings[iCol] = AttributeCodingMethod.UserSpecified;
                                         aiNumLevels[iCol] = 0;
                                     }
                                 }
@@ -644,7 +644,7 @@ namespace BRASATEC.Data.CBC
             // level, or any Discrete column, keeps the codings as found.
             for (int iLoop = 0; iLoop < iTotalAttributes && bSame != false; iLoop++)
             {
-                if (aiNumLevels[iLoop] > 1 || aenumCodings[iLoop] != AttributeCodingMethod.Quantitative)
+                if (aiNumLevels[iLoop] > 1 || aenumCodings[iLoop] != AttributeCodingMethod.PartWorth)
                 {
                     bSame = false;
                 }
@@ -655,12 +655,12 @@ namespace BRASATEC.Data.CBC
             {
                 for (int iLoop = 0; iLoop < iTotalAttributes; iLoop++)
                 {
-                    aenumCodings[iLoop] = AttributeCodingMethod.Discrete;
+                    aenumCodings[iLoop] = AttributeCodingMethod.UserSpecified;
                 }
             }
         }
 
-        public static void BuildTaskList(string strFile, ref ChoiceTaskListItem[] aoTaskList)
+        public static void BuildTaskList(string strFile, ref CBCData.ChoiceTaskListItem[] aoTaskList)
         {
             aoTaskList = null;
 
@@ -678,11 +678,11 @@ namespace BRASATEC.Data.CBC
 
                 open.Close();
 
-                aoTaskList = new ChoiceTaskListItem[iNumTasks];
+                aoTaskList = new CBCData.ChoiceTaskListItem[iNumTasks];
                 for (int iLoop = 0; iLoop < iNumTasks; iLoop++)
                 {
                     // Names are one-based, so the first task is "Task1".
-                    aoTaskList[iLoop] = new ChoiceTaskListItem(string.Format("Task{0}", iLoop + 1),
+                    aoTaskList[iLoop] = new CBCData.ChoiceTaskListItem(string.Format("Task{0}", iLoop + 1),
                         ChoiceTaskType.Random, true);
                 }
             }

@@ -136,8 +136,8 @@ namespace BRASATEC.Data.CBC
 					var size = resp.Tasks[i].NumConcepts;
 					if (resp.NoneOption == ChoiceTaskNoneOption.Present) size--;
 					//Simulated concepts always get a frequency of one
-					writer.WriteLine("{0} 1", resp.Tasks[i].NumConcepts);
-					for (int j = 0; j < resp.Tasks[i].NumConcepts; j++)
+					writer.WriteLine("{0} 1", size);
+					for (int j = 0; j < size; j++)
 					{
 						for (int k = 0; k < resp.Tasks[i].NumAttributes; k++)
 						{
@@ -145,9 +145,9 @@ namespace BRASATEC.Data.CBC
 						}
 						writer.WriteLine();
 					}
-					// The chosen concept is the index of the response equal to 1, followed by the
-					// response time.
-					writer.Write("{0} {1}", resp.Tasks[i].Responses.IndexOf(d => d == 1), resp.Tasks[i].ResponseTime);
+					// The chosen concept is the 1-based index of the response equal to 1, or 0 for no
+					// answer, followed by the response time; the none row, not written, is size + 1.
+					writer.Write("{0} {1}", resp.Tasks[i].Responses.IndexOf(d => d == 1) + 1, resp.Tasks[i].ResponseTime);
 					if (resp.NoneOption == ChoiceTaskNoneOption.DualResponse)
 					{
 						switch (resp.Tasks[i].DualResponseChoice)

@@ -1,0 +1,33 @@
+using System;
+using System.IO;
+
+namespace CBCHB.Tests
+{
+	/// <summary>
+	/// The test data under tests/data, and fresh scratch folders for files a test writes.
+	/// </summary>
+	static class TestFiles
+	{
+		public static string Data(string strName)
+		{
+			return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", strName);
+		}
+
+		public static string NewFolder()
+		{
+			string strFolder = Path.Combine(Path.GetTempPath(), "cbchb-tests", Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(strFolder);
+			return strFolder;
+		}
+
+		/// <summary>
+		/// Copies a data file into a new scratch folder and returns the copy's path.
+		/// </summary>
+		public static string Copy(string strName)
+		{
+			string strCopy = Path.Combine(NewFolder(), strName);
+			File.Copy(Data(strName), strCopy);
+			return strCopy;
+		}
+	}
+}
