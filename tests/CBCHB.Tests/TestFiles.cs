@@ -21,13 +21,14 @@ namespace CBCHB.Tests
 		}
 
 		/// <summary>
-		/// Copies a data file into a new scratch folder and returns the copy's path.
+		/// Copies data files into a new scratch folder and returns the first copy's path.
 		/// </summary>
-		public static string Copy(string strName)
+		public static string Copy(params string[] astrNames)
 		{
-			string strCopy = Path.Combine(NewFolder(), strName);
-			File.Copy(Data(strName), strCopy);
-			return strCopy;
+			string strFolder = NewFolder();
+			foreach (string strName in astrNames)
+				File.Copy(Data(strName), Path.Combine(strFolder, strName));
+			return Path.Combine(strFolder, astrNames[0]);
 		}
 	}
 }

@@ -14,15 +14,17 @@ namespace BRASATEC.Application
 
 		protected Setting(T tDefault, T tMin, T tMax)
 		{
-			Value = Default = tDefault;
-			Min = tMin;
-			Max = tMax;
+			Value = this.tDefault = tDefault;
+			this.tMin = tMin;
+			this.tMax = tMax;
 		}
 
+		private T tDefault, tMin, tMax;
+
 		public T Value { get; set; }
-		public T Default { get; protected set; }
-		public T Min { get; protected set; }
-		public T Max { get; protected set; }
+		public T Default { get { return tDefault; } }
+		public T Min { get { return tMin; } }
+		public T Max { get { return tMax; } }
 
 		public virtual bool IsValid
 		{

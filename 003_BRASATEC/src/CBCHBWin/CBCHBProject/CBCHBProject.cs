@@ -269,7 +269,7 @@ namespace CBCHBWin.CBCHBProject
                         case AttributeCodingMethod.PartWorth: strReport.AppendFormat("   Part Worth       {0}\n", att.LevelCount); break;
                         case AttributeCodingMethod.Linear: strReport.Append("   Linear           N/A (Values centered)\n"); break;
                         case AttributeCodingMethod.UserSpecified: strReport.Append("   User-specified   N/A\n"); break;
-                        case AttributeCodingMethod.Exclude: strReport.Append("   Excluded         N/A\n"); break;
+                        case AttributeCodingMethod.Excluded: strReport.Append("   Excluded         N/A\n"); break;
                     }
 
                     // User-specified attributes send no levels. Their values come from the data.
@@ -309,7 +309,7 @@ namespace CBCHBWin.CBCHBProject
                 // restart compatibility check later compares against this number.
                 int iParameters = project.Parameters.AttributeTable.GetCodedParameterCount(project.Parameters.VariableCoding, false, false);
 
-                if (project.Parameters.EstimateNoneIfPresent && datainfo.GetNoneOption() != ChoiceTaskNoneOption.No)
+                if (project.Parameters.EstimateNoneIfPresent && datainfo.GetNoneOption() != ChoiceTaskNoneOption.NotPresent)
                 {
                     ++iParameters;
                     strReport.AppendFormat("\nThe number of parameters to be estimated (including 'None') is {0}.\n", iParameters);
@@ -332,12 +332,12 @@ namespace CBCHBWin.CBCHBProject
                         {
                             switch (filter.Comparator)
                             {
-                                case RespondentFilterComparator.Equals: { strReport.AppendFormat("(Variable {0}) = {1}\n", filter.Variable, filter.CompareValue); break; }
-                                case RespondentFilterComparator.NotEquals: { strReport.AppendFormat("(Variable {0}) != {1}\n", filter.Variable, filter.CompareValue); break; }
+                                case RespondentFilterComparator.Equal: { strReport.AppendFormat("(Variable {0}) = {1}\n", filter.Variable, filter.CompareValue); break; }
+                                case RespondentFilterComparator.NotEqual: { strReport.AppendFormat("(Variable {0}) != {1}\n", filter.Variable, filter.CompareValue); break; }
                                 case RespondentFilterComparator.GreaterThan: { strReport.AppendFormat("(Variable {0}) > {1}\n", filter.Variable, filter.CompareValue); break; }
-                                case RespondentFilterComparator.GreaterThanOrEquals: { strReport.AppendFormat("(Variable {0}) >= {1}\n", filter.Variable, filter.CompareValue); break; }
+                                case RespondentFilterComparator.GreaterThanOrEqual: { strReport.AppendFormat("(Variable {0}) >= {1}\n", filter.Variable, filter.CompareValue); break; }
                                 case RespondentFilterComparator.LessThan: { strReport.AppendFormat("(Variable {0}) < {1}\n", filter.Variable, filter.CompareValue); break; }
-                                case RespondentFilterComparator.LessThanOrEquals: { strReport.AppendFormat("(Variable {0}) <= {1}\n", filter.Variable, filter.CompareValue); break; }
+                                case RespondentFilterComparator.LessThanOrEqual: { strReport.AppendFormat("(Variable {0}) <= {1}\n", filter.Variable, filter.CompareValue); break; }
                             }
                         }
                     }
@@ -368,9 +368,10 @@ namespace CBCHBWin.CBCHBProject
                 
                 //Build NONE and Dual Response options
                 buildserver.SetNoneOption(CBCBuildHelpers.ConvertNoneOption(datainfo.GetNoneOption()), project.Parameters.EstimateNoneIfPresent);
-                // The task weight takes effect only for dual-response data. Otherwise 1.0 is sent
-                // regardless of the setting. The engine block repeats the same rule.
-                buildserver.SetTaskWeight(datainfo.GetResponseType() == ChoiceTaskResponseType.DualResponse ? project.Parameters.TaskWeight : 1.0);
+                // The task weight takes effect only for constant-sum (per-concept) data.
+                // Otherwise 1.0 is sent regardless of the setting. The engine block repeats the
+                // same rule.
+                buildserver.SetTaskWeight(datainfo.GetResponseType() == ChoiceTaskResponseType.PerConcept ? project.Parameters.TaskWeight : 1.0);
                 buildserver.SetVariableCoding(CBCBuildHelpers.ConvertVariableCoding(project.Parameters.VariableCoding));
                 #endregion
                 
@@ -391,7 +392,7 @@ namespace CBCHBWin.CBCHBProject
                 bufferfile.Write((Int32)project.Parameters.SkipGraph);
                 bufferfile.Write((Int32)project.Parameters.SkipLog);
                 bufferfile.Write((bool)project.Parameters.SaveDraws);
-                bufferfile.Write(datainfo.GetResponseType() == ChoiceTaskResponseType.DualResponse ? project.Parameters.TaskWeight : 1.0);
+                bufferfile.Write(datainfo.GetResponseType() == ChoiceTaskResponseType.PerConcept ? project.Parameters.TaskWeight : 1.0);
 
                 bufferfile.Write(project.Parameters.EstimateNoneIfPresent);
                 if (project.Parameters.ConstraintList.Enabled == true && project.Parameters.ConstraintList.Count > 0)
@@ -485,7 +486,7 @@ namespace CBCHBWin.CBCHBProject
                 // Each alpha branch writes two flags, covariates first and custom prior second.
                 // The data for a flag follows that flag.
                 AlphaMatrixTypes alphamatrix = project.AlphaMatrixInfo.GetAlphaMatrixType();
-                if (alphamatrix == AlphaMatrixTypes.NoInformative)
+                if (alphamatrix == AlphaMatrixTypes.Default)
                 {
                     bufferfile.Write(false);
                     bufferfile.Write(false);
@@ -529,7 +530,7 @@ namespace CBCHBWin.CBCHBProject
                     // way the first flag went.
                     bufferfile.Write(false);
                 }
-                else if (alphamatrix == AlphaMatrixTypes.Custom)
+                else if (alphamatrix == AlphaMatrixTypes.CustomPrior)
                 {
                     bufferfile.Write(false);
                     bufferfile.Write(true);
@@ -867,7 +868,7 @@ namespace CBCHBWin.CBCHBProject
         public static readonly AttributeCodingMethod[] AvailableAttributeCodings = new AttributeCodingMethod[] 
             {
                 AttributeCodingMethod.PartWorth, AttributeCodingMethod.Linear,
-                AttributeCodingMethod.UserSpecified, AttributeCodingMethod.Exclude
+                AttributeCodingMethod.UserSpecified, AttributeCodingMethod.Excluded
             };
 
 
@@ -979,7 +980,7 @@ namespace CBCHBWin.CBCHBProject
                 if (labels != null)
                     strLabel = labels[i];
 
-                BRASATEC.Data.ConjointAttributes.Attribute a = new BRASATEC.Data.ConjointAttributes.Attribute(strLabel, codings[i], AttributeRankOrder.Ascending);
+                BRASATEC.Data.ConjointAttributes.Attribute a = new BRASATEC.Data.ConjointAttributes.Attribute(strLabel, codings[i], AttributeRankOrder.None);
                 for (int j = 0; j < iLevels[i]; ++j)
                     a.AddLevel(new AttributeLevel() { Label = String.Format("Level {0}", j + 1), Value = j + 1 });
 
@@ -1291,7 +1292,7 @@ namespace CBCHBWin.CBCHBProject
         {
             varcoding = Parameters.VariableCoding;
             // The default coding is fixed here rather than read from the parameters.
-            varcodingDefault = VariableCodingMethod.Part_Worth_Added_Product;
+            varcodingDefault = VariableCodingMethod.Effects;
         }
         public bool SetVariableCoding(VariableCodingMethod varcoding)
         {
@@ -1510,7 +1511,7 @@ namespace CBCHBWin.CBCHBProject
                     switch (att.CodingMethod)
                     {
                         case AttributeCodingMethod.UserSpecified: break;
-                        case AttributeCodingMethod.Exclude: break;
+                        case AttributeCodingMethod.Excluded: break;
                         case AttributeCodingMethod.PartWorth:
                             if (att.LevelCount > 1000)
                             {
@@ -1530,7 +1531,7 @@ namespace CBCHBWin.CBCHBProject
             int iNumParameters = Parameters.AttributeTable.GetCodedParameterCount(Parameters.VariableCoding, false, false);
             // The None option counts toward the parameter total whenever the data have one,
             // whether or not it is estimated.
-            if (Parameters.CBCData.GetNoneOption() != ChoiceTaskNoneOption.No)
+            if (Parameters.CBCData.GetNoneOption() != ChoiceTaskNoneOption.NotPresent)
                 ++iNumParameters;
             if (iNumParameters > 1000)
             { errors.Add("Error: The number of parameters to estimate is more than your license allows."); }
@@ -1572,7 +1573,7 @@ namespace CBCHBWin.CBCHBProject
                     Parameters.TaskWeight.Value, Parameters.TaskWeight.Min, Parameters.TaskWeight.Max);
             else if (Parameters.TaskWeight.Value != 1.0)
             {
-                // A weight other than 1.0 is only a hint, because dual-response data may use it.
+                // A weight other than 1.0 is only a hint, because constant-sum data may use it.
                 errors.Add(ErrorQueryType.Information, "Warning: The 'Total task weight' ({0}) should be 1.0 if the data are discrete choice.",
                     Parameters.TaskWeight.Value);
             }
@@ -1599,7 +1600,7 @@ namespace CBCHBWin.CBCHBProject
                             else if (levelconstraint.Level1 - 1 < 0 || levelconstraint.Level1 - 1 >= Parameters.AttributeTable[levelconstraint.Attribute - 1].LevelCount
                                 || levelconstraint.Level2 - 1 < 0 || levelconstraint.Level2 - 1 >= Parameters.AttributeTable[levelconstraint.Attribute - 1].LevelCount)
                                 errors.Add(ErrorQueryType.Information, "Warning: Ignoring constraint #{0} because one of the levels does not exist.", i + 1);
-                            else if (Parameters.AttributeTable[levelconstraint.Attribute - 1].CodingMethod == AttributeCodingMethod.Exclude)
+                            else if (Parameters.AttributeTable[levelconstraint.Attribute - 1].CodingMethod == AttributeCodingMethod.Excluded)
                                 errors.Add(ErrorQueryType.Information, "Warning: Ignoring constraint #{0} because the attribute is excluded.", i + 1);
                             else if (Parameters.AttributeTable[levelconstraint.Attribute - 1].CodingMethod == AttributeCodingMethod.PartWorth)
                                 break;
@@ -1611,7 +1612,7 @@ namespace CBCHBWin.CBCHBProject
                             LinearZeroConstraint linearconstraint = Parameters.ConstraintList[i] as LinearZeroConstraint;
                             if (linearconstraint.Attribute - 1 < 0 || linearconstraint.Attribute - 1 >= Parameters.AttributeTable.AttributeCount)
                                 errors.Add(ErrorQueryType.Information, "Warning: Ignoring constraint #{0} because the attribute does not exist.", i + 1);
-                            else if (Parameters.AttributeTable[linearconstraint.Attribute - 1].CodingMethod == AttributeCodingMethod.Exclude)
+                            else if (Parameters.AttributeTable[linearconstraint.Attribute - 1].CodingMethod == AttributeCodingMethod.Excluded)
                                 errors.Add(ErrorQueryType.Information, "Warning: Ignoring constraint #{0} because the attribute is excluded.", i + 1);
                             else if (Parameters.AttributeTable[linearconstraint.Attribute - 1].CodingMethod != AttributeCodingMethod.PartWorth)
                                 break;
@@ -1624,8 +1625,8 @@ namespace CBCHBWin.CBCHBProject
                             if (linearsconstraint.Attribute1 - 1 < 0 || linearsconstraint.Attribute1 - 1 >= Parameters.AttributeTable.AttributeCount
                                 || linearsconstraint.Attribute2 - 1 < 0 || linearsconstraint.Attribute2 - 1 >= Parameters.AttributeTable.AttributeCount)
                                 errors.Add(ErrorQueryType.Information, "Warning: Ignoring constraint #{0} because one of the attributes does not exist.", i + 1);
-                            else if (Parameters.AttributeTable[linearsconstraint.Attribute1 - 1].CodingMethod == AttributeCodingMethod.Exclude
-                                 || Parameters.AttributeTable[linearsconstraint.Attribute2 - 1].CodingMethod == AttributeCodingMethod.Exclude)
+                            else if (Parameters.AttributeTable[linearsconstraint.Attribute1 - 1].CodingMethod == AttributeCodingMethod.Excluded
+                                 || Parameters.AttributeTable[linearsconstraint.Attribute2 - 1].CodingMethod == AttributeCodingMethod.Excluded)
                                 errors.Add(ErrorQueryType.Information, "Warning: Ignoring constraint #{0} because one of the attributes is excluded.", i + 1);
                             else if (Parameters.AttributeTable[linearsconstraint.Attribute1 - 1].CodingMethod == AttributeCodingMethod.PartWorth)
                                 errors.Add("Error: Constraint #{0} is not compatible with the attribute coding method (Part Worth).", i + 1);
@@ -1653,7 +1654,7 @@ namespace CBCHBWin.CBCHBProject
                     Parameters.PriorCovarianceMatrix.NumVariables, iNumParameters);
 
             errors.AddRange(Parameters.AlphaMatrix.QueryErrors());
-            if (Parameters.AlphaMatrix.GetAlphaMatrixType() == AlphaMatrixTypes.Custom)
+            if (Parameters.AlphaMatrix.GetAlphaMatrixType() == AlphaMatrixTypes.CustomPrior)
             {
                 int iNumAlphaMeans = 0;
                 double[] meansvals = Parameters.AlphaMatrix.GetCustomPriorAlphaMeans();

@@ -201,7 +201,7 @@ namespace CBCHBWin.CBCHBProject
 
     /// <summary>
     /// Converts a legacy v4 project into v5 settings. The target data file type is always set to
-    /// Aggregated here. Collections are walked without null checks, so null arrays for attributes,
+    /// Legacy here, as v4 projects read .cho and .chs files. Collections are walked without null checks, so null arrays for attributes,
     /// levels, interactions, tasks, constraints or filters throw NullReferenceException and stop
     /// the conversion.
     /// </summary>
@@ -209,9 +209,9 @@ namespace CBCHBWin.CBCHBProject
     {
       CBCHBProjectParams_v5_0_0                 oV5 =
         new CBCHBProjectParams_v5_0_0();
-      // The file type is set before the data file is assigned, so the file is read as aggregated
-      // from the start.
-      oV5.CBCData.SetFileType(BRASATEC.Data.CBC.CBCDataFileTypes.Aggregated);
+      // The file type is set before the data file is assigned, so the file is read as a legacy
+      // choice file from the start.
+      oV5.CBCData.SetFileType(BRASATEC.Data.CBC.CBCDataFileTypes.Legacy);
       oV5.CBCData.SetDataFile(oV4.DataFile);
 
       // Attributes are added in their v4 order, so index att here is the same index the new table
@@ -287,13 +287,14 @@ namespace CBCHBWin.CBCHBProject
       foreach (ChoiceTaskListClass.ChoiceTaskListItem oTask in
         oV4.TaskList.Tasks)
       {
-        // Starts at Standard, so a task type other than Standard or Holdout is stored as Standard.
+        // Starts at Random (v4's Standard), so a task type other than Random or Holdout is stored
+        // as Random.
         BRASATEC.Data.CBC.ChoiceTaskType oNewTaskType = 
-          BRASATEC.Data.CBC.ChoiceTaskType.Standard;
+          BRASATEC.Data.CBC.ChoiceTaskType.Random;
         switch (oTask.TaskType)
         {
-          case BRASATEC.Data.CBC.ChoiceTaskType.Standard:
-            oNewTaskType = BRASATEC.Data.CBC.ChoiceTaskType.Standard;
+          case BRASATEC.Data.CBC.ChoiceTaskType.Random:
+            oNewTaskType = BRASATEC.Data.CBC.ChoiceTaskType.Random;
             break;
           case BRASATEC.Data.CBC.ChoiceTaskType.Holdout:
             oNewTaskType = BRASATEC.Data.CBC.ChoiceTaskType.Holdout;

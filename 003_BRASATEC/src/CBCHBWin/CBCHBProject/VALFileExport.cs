@@ -20,7 +20,7 @@ namespace CBCHBWin.CBCHBProject
             // the whole data file.
             for(int nAttribute=0;nAttribute<nAttributeCount && !fDataRequired;++nAttribute)
             {
-                if(project.AttributeInfo.GetAttributeCodingMethod(nAttribute)==ConjointAttributes.AttributeCodingMethod.CONT_VAR_DATA)
+                if(project.AttributeInfo.GetAttributeCodingMethod(nAttribute)==BRASATEC.Data.ConjointAttributes.AttributeCodingMethod.UserSpecified)
                 {
                     fDataRequired=true;
                 }
@@ -56,7 +56,7 @@ namespace CBCHBWin.CBCHBProject
                             // project's attribute count or the min/max arrays overflow.
                             for(int nAttribute=0;nAttribute<respondent.Tasks[nTask].NumAttributes;++nAttribute)
                             {
-                                if(project.AttributeInfo.GetAttributeCodingMethod(nAttribute)==ConjointAttributes.AttributeCodingMethod.CONT_VAR_DATA)
+                                if(project.AttributeInfo.GetAttributeCodingMethod(nAttribute)==BRASATEC.Data.ConjointAttributes.AttributeCodingMethod.UserSpecified)
                                 {
                                     dMinDataValue[nAttribute]=Math.Min(dMinDataValue[nAttribute],respondent.Tasks[nTask].Concepts[nConcept,nAttribute]);
                                     dMaxDataValue[nAttribute]=Math.Max(dMaxDataValue[nAttribute],respondent.Tasks[nTask].Concepts[nConcept,nAttribute]);
@@ -76,8 +76,7 @@ namespace CBCHBWin.CBCHBProject
                 double [] dAttributeLevels;
                 switch(project.AttributeInfo.GetAttributeCodingMethod(nAttribute))
                 {
-                case ConjointAttributes.AttributeCodingMethod.PART_WORTH:
-                case ConjointAttributes.AttributeCodingMethod.EFFECTS:
+                case BRASATEC.Data.ConjointAttributes.AttributeCodingMethod.PartWorth:
                     dAttributeLevels=new double[project.AttributeInfo.GetAttributeLevelCount(nAttribute)];
                     for(int nLevel=0;nLevel<project.AttributeInfo.GetAttributeLevelCount(nAttribute);++nLevel)
                     {
@@ -86,7 +85,7 @@ namespace CBCHBWin.CBCHBProject
                         dAttributeLevels[nLevel]=(double)(nLevel+1);
                     }
                     break;
-                case ConjointAttributes.AttributeCodingMethod.CONT_VAR:
+                case BRASATEC.Data.ConjointAttributes.AttributeCodingMethod.Linear:
                     dAttributeLevels=new double[project.AttributeInfo.GetAttributeLevelCount(nAttribute)];
                     for(int nLevel=0;nLevel<project.AttributeInfo.GetAttributeLevelCount(nAttribute);++nLevel)
                     {
@@ -94,7 +93,7 @@ namespace CBCHBWin.CBCHBProject
                     }
 
                     break;
-                case ConjointAttributes.AttributeCodingMethod.CONT_VAR_DATA:
+                case BRASATEC.Data.ConjointAttributes.AttributeCodingMethod.UserSpecified:
                     // Levels taken from the data are written as just two values, the lowest and
                     // highest seen across all respondents, tasks and concepts.
                     dAttributeLevels=new double[2];
