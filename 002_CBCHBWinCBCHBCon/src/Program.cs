@@ -8,9 +8,9 @@ using System.Text;
 using System.Reflection;
 using System.Globalization;
 using BRASATEC.Data;
-using BRASATEC.Data.HB;
+using BRASATEC.Data.HierarchicalBayes;
 using BRASATEC.Data.CBC;
-using BRASATEC.Data.Conjoint;
+using BRASATEC.Data.ConjointAttributes;
 
 namespace CBCHBWin.CBCHBCon
 {
@@ -571,18 +571,18 @@ namespace CBCHBWin.CBCHBCon
                     }
                     else if (command == "setalphamatrixtype")
                     {
-                        AlphaMatrixType alphaMatrix = AlphaMatrixType.Default;
+                        AlphaMatrixTypes alphaMatrix = AlphaMatrixTypes.Default;
                         if (String.Compare(arguments[0], "Default", true) == 0)
                         {
-                            alphaMatrix = AlphaMatrixType.Default;
+                            alphaMatrix = AlphaMatrixTypes.Default;
                         }
                         else if (String.Compare(arguments[0], "CustomPrior", true) == 0)
                         {
-                            alphaMatrix = AlphaMatrixType.CustomPrior;
+                            alphaMatrix = AlphaMatrixTypes.CustomPrior;
                         }
                         else if (String.Compare(arguments[0], "Covariates", true) == 0)
                         {
-                            alphaMatrix = AlphaMatrixType.Covariates;
+                            alphaMatrix = AlphaMatrixTypes.Covariates;
                         }
                         else
                         {
@@ -596,16 +596,16 @@ namespace CBCHBWin.CBCHBCon
                     }
                     else if (command == "setcovariate")
                     {
-                        CovariateType covariateType = CovariateType.Categorical;
+                        CovariateTypes covariateType = CovariateTypes.Categorical;
                         // The type is the fourth argument. The optional fifth argument, the
                         // reference level, is read only for Categorical covariates.
                         if (String.Compare(arguments[3], "Categorical", true) == 0)
                         {
-                            covariateType = CovariateType.Categorical;
+                            covariateType = CovariateTypes.Categorical;
                         }
                         else if (String.Compare(arguments[3], "Continuous", true) == 0)
                         {
-                            covariateType = CovariateType.Continuous;
+                            covariateType = CovariateTypes.Continuous;
                         }
                         else
                         {
@@ -617,7 +617,7 @@ namespace CBCHBWin.CBCHBCon
                         // Used when no fifth argument is given, and always used for Continuous
                         // covariates.
                         int iReferenceLevel = 2;
-                        if (covariateType == CovariateType.Categorical 
+                        if (covariateType == CovariateTypes.Categorical 
                             && arguments.Length == 5)
                         {
                             iReferenceLevel = ConvertToInt32(arguments[4]);
