@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.Globalization;
 using CBCHBWin.CBCHBProject;
 using CBCHBWin.CBCHBCommon;
+using BRASATEC.Application;
 
 namespace CBCHBWin
 {
@@ -498,7 +499,7 @@ namespace CBCHBWin
 				SetTextBoxExtenderProperties(textBoxTaskWeight, dValue, dDefault, dMin, dMax);
 
 				// Enable only for constant sum data, and keep checking for changes
-				textBoxTaskWeight.Enabled = IProject.IsConstantSumData();
+				textBoxTaskWeight.Enabled = IProject.DataInfo.IsConstantSumData();
 				// Started only once the project is set, because each tick queries it. It polls
 				// every second so the box follows constant-sum changes made elsewhere.
 				timerTaskWeightCheck.Enabled = true;
@@ -644,7 +645,7 @@ namespace CBCHBWin
 
 		private void timerTaskWeightCheck_Tick(object sender, System.EventArgs e)
 		{
-			textBoxTaskWeight.Enabled = IProject.IsConstantSumData();
+			textBoxTaskWeight.Enabled = IProject.DataInfo.IsConstantSumData();
 		}
 
 		#endregion // Event Handlers
@@ -715,8 +716,8 @@ namespace CBCHBWin
 		private void UpdateDataSummary(object sender, System.EventArgs e)
 		{
 			// Unchecked options count as zero even if constraints or filters exist in the project.
-			int iConsCount = checkBoxUseConstraints.Checked ? IProject.GetConstraintCount() : 0;
-			int iRespFiltCount = checkBoxRespFilters.Checked ? IProject.GetRespondentFilterCount() : 0;
+			int iConsCount = checkBoxUseConstraints.Checked ? IProject.ConstraintInfo.GetConstraintCount() : 0;
+			int iRespFiltCount = checkBoxRespFilters.Checked ? IProject.RespondentFilterInfo.FilterCount : 0;
 
 			lblDataSummary.Text = String.Format(strDataSummary, iConsCount, iRespFiltCount);
 		} // UpdateDataSummary

@@ -1,6 +1,9 @@
 using System;
 using System.Collections;
 using System.Windows.Forms;
+using BRASATEC.Application;
+using BRASATEC.Data.CBC;
+using BRASATEC.Data.ConjointAttributes;
 
 namespace CBCHBWin
 {
@@ -130,8 +133,8 @@ namespace CBCHBWin
 					this.listBoxSelectLevel2.Items.Clear();
 					this.listBoxSelectLevel2.Items.Add("Not available for current option");
 				}
-				else if (this.IProject.GetAttributeCodingMethod(this.IdxToAtt(this.listBoxSelectAttribute.SelectedIndex)) == 
-					AttributeCodingMethod.NominalTheoretical)
+				else if (this.IProject.AttributeInfo.GetAttributeCodingMethod(this.IdxToAtt(this.listBoxSelectAttribute.SelectedIndex)) == 
+					AttributeCodingMethod.PartWorth)
 				{
 					this.listBoxSelectLevel2.Enabled = true;
 					this.listBoxSelectLevel2.Items.Clear();
@@ -209,13 +212,13 @@ namespace CBCHBWin
 			if (this.listBoxSelectAttribute.SelectedIndex > -1)
 			{
 				int iAtt = this.IdxToAtt(this.listBoxSelectAttribute.SelectedIndex);
-				AttributeCodingMethod codingMethod = this.IProject.GetAttributeCodingMethod(iAtt);
-				int attrLevelCount = this.IProject.GetAttributeLevelCount(iAtt);
+				AttributeCodingMethod codingMethod = this.IProject.AttributeInfo.GetAttributeCodingMethod(iAtt);
+				int attrLevelCount = this.IProject.AttributeInfo.GetAttributeLevelCount(iAtt);
 
 				if (this.listBoxSelectOption.SelectedIndex >= 2)
 				{
 					if (codingMethod == 
-						AttributeCodingMethod.NominalTheoretical)
+						AttributeCodingMethod.PartWorth)
 					{
 						if (this.listBoxSelectLevel2.SelectedIndex > -1)
 						{
@@ -224,7 +227,7 @@ namespace CBCHBWin
 							int iOption = this.aiIndicesToOption[this.listBoxSelectOption.SelectedIndex];
 							int iLevel2 = this.aiIndicesToLevel2[this.listBoxSelectLevel2.SelectedIndex];
 
-							bDirty |= this.IProject.AddLevelConstraint(iAtt, iOption, iLevel2);
+							bDirty |= this.IProject.ConstraintInfo.AddLevelConstraint(iAtt, iOption, iLevel2);
 						}
 					}
 					else
@@ -233,42 +236,42 @@ namespace CBCHBWin
 						// another attribute's index, not to a level.
 						int iAtt2 = this.aiIndicesToOption[this.listBoxSelectOption.SelectedIndex];
 						
-						bDirty |= this.IProject.AddTwoLinearsConstraint(iAtt, ConstraintComparator.LessThan, iAtt2);
+						bDirty |= this.IProject.ConstraintInfo.AddTwoLinearsConstraint(iAtt, ConstraintComparator.LessThan, iAtt2);
 					}
 				}
 				else if (this.listBoxSelectOption.SelectedIndex == 1)
 				{
 					if (codingMethod == 
-						AttributeCodingMethod.NominalTheoretical)
+						AttributeCodingMethod.PartWorth)
 					{
 						// Worst-to-best is the same chain reversed. With 4 levels it adds (1,0),
 						// (2,1) and (3,2).
 						for (int i = 0; i < attrLevelCount - 1; i++)
 						{
-							bDirty |= this.IProject.AddLevelConstraint(iAtt, i+1, i);
+							bDirty |= this.IProject.ConstraintInfo.AddLevelConstraint(iAtt, i+1, i);
 						}
 					}
 					else
 					{
-						bDirty |= this.IProject.AddLinearZeroConstraint(iAtt, ConstraintComparator.GreaterThan);
+						bDirty |= this.IProject.ConstraintInfo.AddLinearZeroConstraint(iAtt, ConstraintComparator.GreaterThan);
 					}
 				}
 				else if (this.listBoxSelectOption.SelectedIndex == 0)
 				{
 					if (codingMethod == 
-						AttributeCodingMethod.NominalTheoretical)
+						AttributeCodingMethod.PartWorth)
 					{
 						// Best-to-worst pairs each level with the next, with the lower index
 						// first. With 4 levels this adds (0,1), (1,2) and (2,3), so 3 constraints.
 						// A single level adds none.
 						for (int i = 0; i < attrLevelCount - 1; i++)
 						{
-							bDirty |= this.IProject.AddLevelConstraint(iAtt, i, i+1);
+							bDirty |= this.IProject.ConstraintInfo.AddLevelConstraint(iAtt, i, i+1);
 						}
 					}
 					else
 					{
-						bDirty |= this.IProject.AddLinearZeroConstraint(iAtt, ConstraintComparator.LessThan);
+						bDirty |= this.IProject.ConstraintInfo.AddLinearZeroConstraint(iAtt, ConstraintComparator.LessThan);
 					}
 				}
 			}
@@ -283,7 +286,7 @@ namespace CBCHBWin
 
 		private string[] CreateAttributeList()
 		{
-			int nAtts = IProject.GetAttributeCount();
+			int nAtts = IProject.AttributeInfo.AttributeCount;
 
 			this.aiAttributeIndices = new int[nAtts];
 
@@ -293,23 +296,23 @@ namespace CBCHBWin
 			int j = 0;
 			for (i = 0; i < nAtts; i++)
 			{
-				string sAttLabel = this.IProject.GetAttributeLabel(i);
-				AttributeCodingMethod codingMethod = this.IProject.GetAttributeCodingMethod(i);
+				string sAttLabel = this.IProject.AttributeInfo.GetAttributeLabel(i);
+				AttributeCodingMethod codingMethod = this.IProject.AttributeInfo.GetAttributeCodingMethod(i);
 
 				switch (codingMethod)
 				{
-					case AttributeCodingMethod.NominalTheoretical:
-					case AttributeCodingMethod.Mixture:
-					case AttributeCodingMethod.Exponential:
+					case AttributeCodingMethod.PartWorth:
+					case AttributeCodingMethod.Linear:
+					case AttributeCodingMethod.UserSpecified:
 						alAtts.Add(
 							string.Format(
 								"{0} [{1}]",
 								sAttLabel,
-								this.IProject.GetAttributeCodingMethodString(codingMethod)));
+								codingMethod.ToDescription()));
 
 						this.aiAttributeIndices[i] = j++;
 						break;
-					case AttributeCodingMethod.Linear:
+					case AttributeCodingMethod.Excluded:
 						// Linear attributes are left out of the list and get -1, so no list
 						// position maps back to them.
 						this.aiAttributeIndices[i] = -1;
@@ -336,11 +339,11 @@ namespace CBCHBWin
 
 			string[] asOptions = null;
 
-			switch (this.IProject.GetAttributeCodingMethod(iAtt))
+			switch (this.IProject.AttributeInfo.GetAttributeCodingMethod(iAtt))
 			{
-				case AttributeCodingMethod.NominalTheoretical:
+				case AttributeCodingMethod.PartWorth:
 				{
-					int iLevelCount = this.IProject.GetAttributeLevelCount(iAtt);
+					int iLevelCount = this.IProject.AttributeInfo.GetAttributeLevelCount(iAtt);
 					// Two fixed ordering entries come first, then one entry per level. Callers
 					// treat any index of 2 or more as a level choice.
 					asOptions = new string[iLevelCount + 2];
@@ -356,29 +359,29 @@ namespace CBCHBWin
 					{
 						asOptions[i+2] = string.Format(
 							"Prefer '{0}' to",
-							this.IProject.GetAttributeLevelLabel(iAtt, i));
+							this.IProject.AttributeInfo.GetAttributeLevelLabel(iAtt, i));
 
 						this.aiIndicesToOption[i+2] = i;
 					}
 				}
 				break;
-				case AttributeCodingMethod.Mixture:
-				case AttributeCodingMethod.Exponential:
+				case AttributeCodingMethod.Linear:
+				case AttributeCodingMethod.UserSpecified:
 				{
 					int j = 0;
-					int nAtts = IProject.GetAttributeCount();
+					int nAtts = IProject.AttributeInfo.AttributeCount;
 					ArrayList alOptions = new ArrayList();
 
 					for (int i = 0; i < nAtts; i++)
 					{
 						if (i != iAtt)
 						{
-							AttributeCodingMethod codingMethod = this.IProject.GetAttributeCodingMethod(i);
+							AttributeCodingMethod codingMethod = this.IProject.AttributeInfo.GetAttributeCodingMethod(i);
 
 							if (codingMethod == 
-								AttributeCodingMethod.Mixture ||
+								AttributeCodingMethod.Linear ||
 								codingMethod == 
-								AttributeCodingMethod.Exponential)
+								AttributeCodingMethod.UserSpecified)
 							{
 								j++;
 								alOptions.Add(i);
@@ -402,7 +405,7 @@ namespace CBCHBWin
 						int iAtt2 = (int) alOptions[i];
 						asOptions[i+2] = string.Format(
 							"Prefer to '{0}'",
-							this.IProject.GetAttributeLabel(iAtt2));
+							this.IProject.AttributeInfo.GetAttributeLabel(iAtt2));
 						
 						this.aiIndicesToOption[i+2] = iAtt2;
 					}
@@ -427,8 +430,8 @@ namespace CBCHBWin
 
 			int iAtt = this.IdxToAtt(this.listBoxSelectAttribute.SelectedIndex);
 
-			if (this.IProject.GetAttributeCodingMethod(iAtt) != 
-				AttributeCodingMethod.NominalTheoretical)
+			if (this.IProject.AttributeInfo.GetAttributeCodingMethod(iAtt) != 
+				AttributeCodingMethod.PartWorth)
 			{
 				return null;
 			}
@@ -438,12 +441,12 @@ namespace CBCHBWin
 			int iLevel1 = this.listBoxSelectOption.SelectedIndex - 2;
 
 			string[] asLevels = null;
-			switch (this.IProject.GetAttributeCodingMethod(iAtt))
+			switch (this.IProject.AttributeInfo.GetAttributeCodingMethod(iAtt))
 			{
-				case AttributeCodingMethod.NominalTheoretical:
+				case AttributeCodingMethod.PartWorth:
 				{
 					ArrayList al = new ArrayList();
-					int nLevels = this.IProject.GetAttributeLevelCount(iAtt);
+					int nLevels = this.IProject.AttributeInfo.GetAttributeLevelCount(iAtt);
 					
 					for (int i = 0; i < nLevels; i++)
 					{
@@ -462,7 +465,7 @@ namespace CBCHBWin
 					for (int i = 0; i < nLevels-1; i++)
 					{
 						j = (int) al[i];
-						asLevels[i] = this.IProject.GetAttributeLevelLabel(iAtt, j);
+						asLevels[i] = this.IProject.AttributeInfo.GetAttributeLevelLabel(iAtt, j);
 						this.aiIndicesToLevel2[i] = j;
 					}
 				}
@@ -483,7 +486,7 @@ namespace CBCHBWin
 		/// </summary>
 		private int IdxToAtt(int iIdx)
 		{
-			int nAtts = this.IProject.GetAttributeCount();
+			int nAtts = this.IProject.AttributeInfo.AttributeCount;
 			for (int i = 0; i < nAtts; i++)
 			{
 				if (this.AttToIdx(i) == iIdx)
@@ -500,14 +503,14 @@ namespace CBCHBWin
 			if (this.listBoxSelectAttribute.SelectedIndex > -1)
 			{
 				int iAtt = this.IdxToAtt(this.listBoxSelectAttribute.SelectedIndex);
-				string sAttLabel = this.IProject.GetAttributeLabel(iAtt);
-				AttributeCodingMethod codingMethod = this.IProject.GetAttributeCodingMethod(iAtt);
-				int attrLevelCount = this.IProject.GetAttributeLevelCount(iAtt);
+				string sAttLabel = this.IProject.AttributeInfo.GetAttributeLabel(iAtt);
+				AttributeCodingMethod codingMethod = this.IProject.AttributeInfo.GetAttributeCodingMethod(iAtt);
+				int attrLevelCount = this.IProject.AttributeInfo.GetAttributeLevelCount(iAtt);
 
 				if (this.listBoxSelectOption.SelectedIndex >= 2)
 				{
 					if (codingMethod == 
-						AttributeCodingMethod.NominalTheoretical)
+						AttributeCodingMethod.PartWorth)
 					{
 						int iLevel1 = this.aiIndicesToOption[this.listBoxSelectOption.SelectedIndex];
 						if (this.listBoxSelectLevel2.SelectedIndex > -1)
@@ -516,15 +519,15 @@ namespace CBCHBWin
 							this.lblSummary.Text = string.Format(
 								"For '{0}', '{1}' will be preferred to '{2}'.",
 								sAttLabel,
-								this.IProject.GetAttributeLevelLabel(iAtt, iLevel1),
-								this.IProject.GetAttributeLevelLabel(iAtt, iLevel2));
+								this.IProject.AttributeInfo.GetAttributeLevelLabel(iAtt, iLevel1),
+								this.IProject.AttributeInfo.GetAttributeLevelLabel(iAtt, iLevel2));
 						}
 						else
 						{
 							this.lblSummary.Text = string.Format(
 								"Please select an option for constraining '{0}', '{1}'.",
 								sAttLabel,
-								this.IProject.GetAttributeLevelLabel(iAtt, iLevel1));
+								this.IProject.AttributeInfo.GetAttributeLevelLabel(iAtt, iLevel1));
 						}
 					}
 					else
@@ -533,13 +536,13 @@ namespace CBCHBWin
 						this.lblSummary.Text = string.Format(
 							"'{0}' will be preferred to '{1}'.",
 							sAttLabel,
-							this.IProject.GetAttributeLabel(iAtt2));
+							this.IProject.AttributeInfo.GetAttributeLabel(iAtt2));
 					}
 				}
 				else if (this.listBoxSelectOption.SelectedIndex == 1)
 				{
 					if (codingMethod == 
-						AttributeCodingMethod.NominalTheoretical)
+						AttributeCodingMethod.PartWorth)
 					{
 						// The count matches the loop in btSave_Click: one constraint per adjacent
 						// pair of levels, so the level count minus one.
@@ -558,7 +561,7 @@ namespace CBCHBWin
 				else if (this.listBoxSelectOption.SelectedIndex == 0)
 				{
 					if (codingMethod == 
-						AttributeCodingMethod.NominalTheoretical)
+						AttributeCodingMethod.PartWorth)
 					{
 						this.lblSummary.Text = string.Format(
 							"'{0}' will be constrained best-to-worst, creating {1} constraint(s).",

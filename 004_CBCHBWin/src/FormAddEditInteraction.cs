@@ -4,6 +4,8 @@ using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
 using CBCHBWin.CBCHBProject;
+using BRASATEC.Application;
+using BRASATEC.Data.ConjointAttributes;
 
 namespace CBCHBWin
 {
@@ -193,10 +195,10 @@ namespace CBCHBWin
 			{
 				this.Text = "Edit Interaction";
                 this.btSave.Text = "Save";			
-				if (iEditIdx >= 0 && iEditIdx < IProject.GetInteractionCount())
+				if (iEditIdx >= 0 && iEditIdx < IProject.AttributeInfo.InteractionCount)
 				{
 					int iIndex1 = 0, iIndex2 = 0;
-					IProject.GetInteraction(iEditIdx, ref iIndex1, ref iIndex2);
+					IProject.AttributeInfo.GetInteraction(iEditIdx, ref iIndex1, ref iIndex2);
 					// The project stores attribute numbers, so they are converted to combo
 					// positions before selecting.
 					this.cbAttribute1.SelectedIndex = AttToIdx(iIndex1);
@@ -221,14 +223,14 @@ namespace CBCHBWin
 					// An attribute that is not Full coded counts as one term. For example, Full
 					// with 3 levels by Dummy gives 3 x 1 = 3 terms, and Full 3 by Full 4 gives 12.
 					int iLevels1 = 1;
-					if (IProject.GetAttributeCodingMethod(this.Attribute1) == AttributeCodingMethod.Full)
+					if (IProject.AttributeInfo.GetAttributeCodingMethod(this.Attribute1) == AttributeCodingMethod.PartWorth)
 					{
-						iLevels1 = IProject.GetAttributeLevelCount(this.Attribute1);
+						iLevels1 = IProject.AttributeInfo.GetAttributeLevelCount(this.Attribute1);
 					}
 					int iLevels2 = 1;
-					if (IProject.GetAttributeCodingMethod(this.Attribute2) == AttributeCodingMethod.Full)
+					if (IProject.AttributeInfo.GetAttributeCodingMethod(this.Attribute2) == AttributeCodingMethod.PartWorth)
 					{
-						iLevels2 = IProject.GetAttributeLevelCount(this.Attribute2);
+						iLevels2 = IProject.AttributeInfo.GetAttributeLevelCount(this.Attribute2);
 					}                   
 					this.lblSummary.Text = string.Format(strSummary, iLevels1, iLevels2, iLevels1 * iLevels2);
 				}
@@ -253,14 +255,14 @@ namespace CBCHBWin
 			if (this.btSave.Enabled)
 			{
 				int iLevels1 = 1;
-				if (IProject.GetAttributeCodingMethod(this.Attribute1) == AttributeCodingMethod.Full)
+				if (IProject.AttributeInfo.GetAttributeCodingMethod(this.Attribute1) == AttributeCodingMethod.PartWorth)
 				{
-					iLevels1 = IProject.GetAttributeLevelCount(this.Attribute1);
+					iLevels1 = IProject.AttributeInfo.GetAttributeLevelCount(this.Attribute1);
 				}
 				int iLevels2 = 1;
-				if (IProject.GetAttributeCodingMethod(this.Attribute2) == AttributeCodingMethod.Full)
+				if (IProject.AttributeInfo.GetAttributeCodingMethod(this.Attribute2) == AttributeCodingMethod.PartWorth)
 				{
-					iLevels2 = IProject.GetAttributeLevelCount(this.Attribute2);
+					iLevels2 = IProject.AttributeInfo.GetAttributeLevelCount(this.Attribute2);
 				}
 				this.lblSummary.Text = string.Format(strSummary, iLevels1, iLevels2, iLevels1 * iLevels2);
 			}
@@ -278,7 +280,7 @@ namespace CBCHBWin
 		/// <returns>The attribute number (index)</returns>
 		private int IdxToAtt(int iIdx)
 		{
-			int iAtts = IProject.GetAttributeCount();
+			int iAtts = IProject.AttributeInfo.AttributeCount;
 			for (int i=0; i<iAtts; i++)
 			{
 				// Inverse of AttToIdx by linear search; returns -1 when no attribute sits at that
@@ -302,7 +304,7 @@ namespace CBCHBWin
 		/// </summary>
 		private void CreateAttributeList()
 		{
-			int iAttributes = IProject.GetAttributeCount();
+			int iAttributes = IProject.AttributeInfo.AttributeCount;
 
 			aiAttributeIndices = new int[iAttributes];
 			ArrayList aAttributes = new ArrayList();
@@ -311,23 +313,23 @@ namespace CBCHBWin
 			// attributes are skipped.
 			for (int i=0; i<iAttributes; i++)
 			{
-				string strLabel = IProject.GetAttributeLabel(i);
-				AttributeCodingMethod iCodingMethod = CBCHBProject.AttributeCodingMethod.NoCoding;
-				switch (iCodingMethod = IProject.GetAttributeCodingMethod(i))
+				string strLabel = IProject.AttributeInfo.GetAttributeLabel(i);
+				AttributeCodingMethod iCodingMethod = default(AttributeCodingMethod);
+				switch (iCodingMethod = IProject.AttributeInfo.GetAttributeCodingMethod(i))
 				{
-					case AttributeCodingMethod.Full:
-						int iLevels = IProject.GetAttributeLevelCount(i);
-						aAttributes.Add(String.Format("{0} [{1}, {2} levels]", strLabel, IProject.GetAttributeCodingMethodString(iCodingMethod), iLevels));
+					case AttributeCodingMethod.PartWorth:
+						int iLevels = IProject.AttributeInfo.GetAttributeLevelCount(i);
+						aAttributes.Add(String.Format("{0} [{1}, {2} levels]", strLabel, iCodingMethod.ToDescription(), iLevels));
                         aiAttributeIndices[i] = j++;
 						break;
-					case AttributeCodingMethod.Dummy:
-					case AttributeCodingMethod.Effect:
-						aAttributes.Add(String.Format("{0} [{1}]", strLabel, IProject.GetAttributeCodingMethodString(iCodingMethod)));
+					case AttributeCodingMethod.Linear:
+					case AttributeCodingMethod.UserSpecified:
+						aAttributes.Add(String.Format("{0} [{1}]", strLabel, iCodingMethod.ToDescription()));
                         aiAttributeIndices[i] = j++;
 						break;
 					// Text-only attributes cannot take part in an interaction and are left out of
 					// both lists.
-					case AttributeCodingMethod.TextOnly:
+					case AttributeCodingMethod.Excluded:
 						aiAttributeIndices[i] = -1;
 						break;
 				}

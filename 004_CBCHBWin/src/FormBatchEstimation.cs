@@ -158,7 +158,7 @@ namespace CBCHBWin
 		{
 			// Browse for the Project we want to open
 			OpenFileDialog fileDialog = new OpenFileDialog();
-			fileDialog.Filter = CBCHBProjectInfo.FileFilter;
+			fileDialog.Filter = CBCHBProject.CBCHBProject.ProjectFilter;
 			fileDialog.CheckFileExists = true;
 			fileDialog.AddExtension = true;
 			fileDialog.DefaultExt = "cbchb";
@@ -209,7 +209,7 @@ namespace CBCHBWin
 					iCurrentRunningItem = i;
 					
 					Cursor = Cursors.WaitCursor;
-					bool bResult = CBCHBProjectEstimation.EstimateProject(listViewBatch.Items[i].SubItems[0].Text, new CBCHBWin.CBCHBProjectLock(), new CBCHBWin.CBCHBv4UserID(), oAppSettings, this);
+					bool bResult = CBCHBProject.CBCHBProject.EstimateProject(listViewBatch.Items[i].SubItems[0].Text, new CBCHBWin.CBCHBProjectLock(), new UserIDLicense(new CBCHBWin.CBCHBv4UserID()), oAppSettings, this);
 					if (bResult)
 					{
 						listViewBatch.Items[i].SubItems[1].Text = "Success";

@@ -5,6 +5,8 @@ using System.Windows.Forms;
 using System.Data;
 using CBCHBWin.CBCHBProject;
 using CBCHBWin.CBCHBCommon;
+using BRASATEC.Application;
+using BRASATEC.Data.CBC;
 
 /////////////////////////////////////////////////////////////////////////////
 // FormConstraints dialog
@@ -192,7 +194,7 @@ namespace CBCHBWin
             // Enabling depends on the project's constraint count, not the selection. This keeps
             // the placeholder item, shown when the count is 0, from ever being offered for
             // removal.
-            bool bEnable = IProject.GetConstraintCount() > 0;
+            bool bEnable = IProject.ConstraintInfo.GetConstraintCount() > 0;
             menuItemRemoveConstraint.Enabled = bEnable;
             btRemove.Enabled = bEnable;
         }
@@ -224,11 +226,11 @@ namespace CBCHBWin
                 // PopulateConstraints adding exactly one item per constraint, in order. The
                 // project entry must be removed before the list item, because RemoveAt changes
                 // SelectedIndices.
-                this.bIsDirty |= IProject.RemoveConstraint(listBoxConstraints.SelectedIndices[0]);
+                this.bIsDirty |= IProject.ConstraintInfo.RemoveConstraint(listBoxConstraints.SelectedIndices[0]);
                 listBoxConstraints.Items.RemoveAt(listBoxConstraints.SelectedIndices[0]);
                 
                 // Removing the last constraint swaps the now-empty list for the grey placeholder.
-                if (IProject.GetConstraintCount() == 0)
+                if (IProject.ConstraintInfo.GetConstraintCount() == 0)
                     ShowEmptyMessage();
                 
                 // The flag is only ever OR-ed in, so once dirty the form reports dirty for the
@@ -281,16 +283,16 @@ namespace CBCHBWin
             string strLev1 = string.Empty;
             string strLev2 = string.Empty;
 
-            int iAttCnt = IProject.GetAttributeCount();
+            int iAttCnt = IProject.AttributeInfo.AttributeCount;
             // Level labels are looked up only when the attribute index is valid, because the level
             // count is read per attribute.
             if (iAtt >= 0 && iAtt < iAttCnt) 
             {
-                strAtt = IProject.GetAttributeLabel(iAtt);
-                int iLevCnt = IProject.GetAttributeLevelCount(iAtt);
+                strAtt = IProject.AttributeInfo.GetAttributeLabel(iAtt);
+                int iLevCnt = IProject.AttributeInfo.GetAttributeLevelCount(iAtt);
                 if (iLev1 >= 0 && iLev1 < iLevCnt) 
                 {
-                    strLev1 = IProject.GetAttributeLevelLabel(iAtt, iLev1);
+                    strLev1 = IProject.AttributeInfo.GetAttributeLevelLabel(iAtt, iLev1);
                 } 
                 else 
                 {
@@ -299,7 +301,7 @@ namespace CBCHBWin
 
                 if (iLev2 >= 0 && iLev2 < iLevCnt) 
                 {
-                    strLev2 = IProject.GetAttributeLevelLabel(iAtt, iLev2);
+                    strLev2 = IProject.AttributeInfo.GetAttributeLevelLabel(iAtt, iLev2);
                 } 
                 else 
                 {
@@ -320,24 +322,24 @@ namespace CBCHBWin
         {
             string strAtt = string.Empty;
 
-            int iAttCnt = IProject.GetAttributeCount();
+            int iAttCnt = IProject.AttributeInfo.AttributeCount;
             if (iAtt >= 0 && iAtt < iAttCnt) 
             {
-                strAtt = IProject.GetAttributeLabel(iAtt);
+                strAtt = IProject.AttributeInfo.GetAttributeLabel(iAtt);
             } 
             else 
             {
                 strAtt = string.Format("UNKNOWNATT_{0}", iAtt);
             }
 
-            // A comparator other than Gt or Lt leaves the word empty, giving "'X' should be
+            // A comparator other than GreaterThan or LessThan leaves the word empty, giving "'X' should be
             // zero".
             string strComp = string.Empty;
-            if (comparator == ConstraintComparator.Gt) 
+            if (comparator == ConstraintComparator.GreaterThan) 
             {
                 strComp = "greater than";
             } 
-            else if (comparator == ConstraintComparator.Lt) 
+            else if (comparator == ConstraintComparator.LessThan) 
             {
                 strComp = "less than";
             }
@@ -347,13 +349,13 @@ namespace CBCHBWin
 
         private string FormatTwoLinearsConstraint(int iAtt1, ConstraintComparator comparator, int iAtt2)
         {
-            int iAttCnt = IProject.GetAttributeCount();
+            int iAttCnt = IProject.AttributeInfo.AttributeCount;
             string strAtt1 = string.Empty;
             string strAtt2 = string.Empty;
             
             if (iAtt1 >= 0 && iAtt1 < iAttCnt) 
             {
-                strAtt1 = IProject.GetAttributeLabel(iAtt1);
+                strAtt1 = IProject.AttributeInfo.GetAttributeLabel(iAtt1);
             }
             else 
             {
@@ -362,7 +364,7 @@ namespace CBCHBWin
             
             if (iAtt2 >= 0 && iAtt2 < iAttCnt) 
             {
-                strAtt2 = IProject.GetAttributeLabel(iAtt2);
+                strAtt2 = IProject.AttributeInfo.GetAttributeLabel(iAtt2);
             } 
             else 
             {	
@@ -370,13 +372,13 @@ namespace CBCHBWin
             }
 
             string strFormat = string.Empty;
-            if (comparator == ConstraintComparator.Gt) 
+            if (comparator == ConstraintComparator.GreaterThan) 
             {
                 strFormat = "'{0}' should be preferred over '{1}'";
             } 
-            else if (comparator == ConstraintComparator.Lt) 
+            else if (comparator == ConstraintComparator.LessThan) 
             {
-                // Lt swaps the placeholders, so the preferred attribute is always named first.
+                // LessThan swaps the placeholders, so the preferred attribute is always named first.
                 strFormat = "'{1}' should be preferred over '{0}'";
             }
             
@@ -393,7 +395,7 @@ namespace CBCHBWin
         /// </summary>
         private void PopulateConstraints()
         {
-            int iNumCons = IProject.GetConstraintCount();
+            int iNumCons = IProject.ConstraintInfo.GetConstraintCount();
             if (iNumCons == 0)
             {
                 ShowEmptyMessage();
@@ -405,27 +407,27 @@ namespace CBCHBWin
             for (int i = 0; i < iNumCons; i++)
             {
                 string strCon = string.Empty;
-                ConstraintType eType = IProject.GetConstraintType(i);
+                ConstraintType eType = IProject.ConstraintInfo.GetConstraintType(i);
                 switch (eType) 
                 {
-                    case ConstraintType.LevelCon:
+                    case ConstraintType.Level:
                         int att = 0, lev1 = 0, lev2 = 0;
                         // The zero defaults are overwritten through the ref arguments.
-                        IProject.GetLevelConstraint(i, ref att, ref lev1, ref lev2);
+                        IProject.ConstraintInfo.GetLevelConstraint(i, ref att, ref lev1, ref lev2);
                         strCon = FormatLevelConstraint(att, lev1, lev2);
                         break;
 
-                    case ConstraintType.LinearZeroCon:
+                    case ConstraintType.Linear:
                         int iAtt = 0;
-                        ConstraintComparator strComp = ConstraintComparator.Gt;
-                        IProject.GetLinearZeroConstraint(i, ref iAtt, ref strComp);
+                        ConstraintComparator strComp = ConstraintComparator.GreaterThan;
+                        IProject.ConstraintInfo.GetLinearZeroConstraint(i, ref iAtt, ref strComp);
                         strCon = FormatLinearZeroConstraint(iAtt, strComp);
                         break;
 
-                    case ConstraintType.TwoLinearsCon:
+                    case ConstraintType.Linears:
                         int iAtt1 = 0, iAtt2 = 0;
-                        ConstraintComparator strComp1 = ConstraintComparator.Gt;
-                        IProject.GetTwoLinearsConstraint(i, ref iAtt1, ref strComp1, ref iAtt2);
+                        ConstraintComparator strComp1 = ConstraintComparator.GreaterThan;
+                        IProject.ConstraintInfo.GetTwoLinearsConstraint(i, ref iAtt1, ref strComp1, ref iAtt2);
                         strCon = FormatTwoLinearsConstraint(iAtt1, strComp1, iAtt2);
                         break;
                     default:

@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Forms;
 using CBCHBWin.CBCHBCommon;
+using BRASATEC.Application;
 using CBCHBWin.CBCHBProject;
 
 namespace CBCHBWin
@@ -201,7 +202,7 @@ namespace CBCHBWin
 			if (IProject != null)
 			{
 				richTextBoxMatrix.Text = string.Empty;
-				double[,] priorCovarianceMatrix = ((IPriorCovarianceMatrix)IProject).GetPriorCovarianceMatrix();
+				double[,] priorCovarianceMatrix = IProject.PriorCovarianceMatrixInfo.GetPriorCovarianceMatrix();
 				if (priorCovarianceMatrix != null)
 				{
 					StringBuilder sb = new StringBuilder();
@@ -333,7 +334,7 @@ namespace CBCHBWin
 				}
 			}
 
-			bDirty |= ((IPriorCovarianceMatrix)IProject).SetPriorCovarianceMatrix(matrix);
+			bDirty |= IProject.PriorCovarianceMatrixInfo.SetPriorCovarianceMatrix(matrix);
 
 			if (bDirty && dirtyChangedHandler != null)
 			{

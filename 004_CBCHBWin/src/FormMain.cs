@@ -508,7 +508,7 @@ public class FormMain : System.Windows.Forms.Form
 		{
 			try
 			{
-                FormProject frmProject = new FormProject(CBCHBProject.CBCHBProjectFactory.OpenProject(strProject));
+                FormProject frmProject = new FormProject(CBCHBProject.CBCHBProject.OpenProject(strProject, null, oAppSettings));
 				frmProject.MdiParent = this;
                 frmProject.UserID = new CBCHBWin.CBCHBv4UserID();
 				// Each project window gets this same settings object.
@@ -600,7 +600,7 @@ public class FormMain : System.Windows.Forms.Form
             string strDataFile = frmOpenProject.DataFile;
             // The project file name comes from the chosen data file. This is the name used for the
             // duplicate check, for opening and for the recent list.
-            string strProjectFile = CBCHBProject.CBCHBProjectInfo.CreateProjectFileName(strDataFile);
+            string strProjectFile = CBCHBProject.CBCHBProject.CreateProjectFileName(strDataFile);
         
 			// check to see if the project is open already
 			bool fAlreadyOpen = false;
@@ -627,7 +627,7 @@ public class FormMain : System.Windows.Forms.Form
 						this.Cursor = Cursors.WaitCursor;
 						try
 						{
-                            CBCHBProject.ICBCHBProject project = CBCHBProject.CBCHBProjectFactory.OpenProject(strProjectFile);
+                            CBCHBProject.ICBCHBProject project = CBCHBProject.CBCHBProject.OpenProject(strProjectFile, null, oAppSettings);
 							if (project != null)
 							{
                                 FormProject frmProject = new FormProject(project);
@@ -677,7 +677,7 @@ public class FormMain : System.Windows.Forms.Form
 							this.Cursor = Cursors.WaitCursor;
 							try
 							{
-                                CBCHBProject.ICBCHBProject project = CBCHBProject.CBCHBProjectFactory.CreateProject(frmImport.ImportFiles, frmImport.AddBakExtensions, null);
+                                CBCHBProject.ICBCHBProject project = CBCHBProject.CBCHBProject.CreateFromLegacyCho(frmImport.ImportFiles[0], frmImport.ImportFiles, frmImport.AddBakExtensions, null, null, oAppSettings);
 								if (project != null)
 								{
                                     FormProject frmProject = new FormProject(project);
@@ -911,7 +911,7 @@ public class FormMain : System.Windows.Forms.Form
 		{
 			try
 			{
-                FormProject frmProject = new FormProject(CBCHBProject.CBCHBProjectFactory.OpenProject(strProject));
+                FormProject frmProject = new FormProject(CBCHBProject.CBCHBProject.OpenProject(strProject, null, oAppSettings));
 
 				frmProject.MdiParent = this;
                 frmProject.UserID = new CBCHBv4UserID();

@@ -373,7 +373,7 @@ namespace CBCHBWin
 		{
 			OpenFileDialog dlg = new OpenFileDialog();
 
-			dlg.Filter = CBCHBProjectInfo.DataFileFilter;
+			dlg.Filter = BRASATEC.Data.CBC.LegacyChoiceFileReader.FileFilter;
 			dlg.CheckFileExists = true;
 			dlg.AddExtension = true;
 			dlg.DefaultExt = "cho";
@@ -413,7 +413,7 @@ namespace CBCHBWin
 		{
 			OpenFileDialog dlg = new OpenFileDialog();
 
-			dlg.Filter = CBCHBProjectInfo.FileFilter;
+			dlg.Filter = CBCHBProject.CBCHBProject.ProjectFilter;
 			dlg.CheckFileExists = true;
 			dlg.AddExtension = true;
 			dlg.DefaultExt = "cbchb";
@@ -453,7 +453,7 @@ namespace CBCHBWin
 		{
 			OpenFileDialog dlg = new OpenFileDialog();
 
-			dlg.Filter = CBCHBProjectInfo.DataFileFilter;
+			dlg.Filter = BRASATEC.Data.CBC.LegacyChoiceFileReader.FileFilter;
 			dlg.CheckFileExists = true;
 			dlg.AddExtension = true;
 			dlg.DefaultExt = "cho";

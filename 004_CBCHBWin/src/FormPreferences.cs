@@ -5,7 +5,7 @@ using System.IO;
 using System.Windows.Forms;
 
 using CBCHBWin;
-using CBCHBProject;
+using CBCHBWin.CBCHBProject;
 using CBCHBWin.CBCHBCommon;
 
 namespace CBCHBWin

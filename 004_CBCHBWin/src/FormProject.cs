@@ -24,8 +24,12 @@ namespace CBCHBWin
 	using System.Drawing;
 	using System.ComponentModel;
 	using System.Windows.Forms;
+	using BRASATEC.Application;
+	using BRASATEC.Data.CBC;
+	using BRASATEC.Data.ConjointAttributes;
 	using CBCHBCommon;
 	using CBCHBProject;
+	using IApplicationSettings = CBCHBCommon.IApplicationSettings;
 
 	/// <summary>
 	/// Summary description for FormProject.
@@ -102,7 +106,7 @@ namespace CBCHBWin
 		private System.Windows.Forms.ImageList imageListChecklist;
 		private System.Windows.Forms.Timer timerQueryError;
 		private System.Windows.Forms.TabPage tabPageHome;
-		private CtrlAdvEstimationSettings ctrlAdvEstimationSettings;
+		private Controls.AdvancedSettingsView ctrlAdvEstimationSettings;
 		private System.Windows.Forms.Panel panelAtts;
 		private System.Windows.Forms.Splitter splitterAtts;
 		private System.Windows.Forms.Label lblAttInfo;
@@ -283,7 +287,7 @@ namespace CBCHBWin
 			this.tabPageEstimationSettings = new System.Windows.Forms.TabPage();
 			this.ctrlEstimationSettings = new CBCHBWin.CtrlEstimationSettings();
 			this.tabPageAdvEstimationSettings = new System.Windows.Forms.TabPage();
-			this.ctrlAdvEstimationSettings = new CBCHBWin.CtrlAdvEstimationSettings();
+			this.ctrlAdvEstimationSettings = new CBCHBWin.Controls.AdvancedSettingsView();
 			this.menuProject = new System.Windows.Forms.MainMenu(this.components);
 			this.menuItemFile = new System.Windows.Forms.MenuItem();
 			this.menuItemFileSave = new System.Windows.Forms.MenuItem();
@@ -989,6 +993,7 @@ namespace CBCHBWin
 			// 
 			// ctrlAdvEstimationSettings
 			// 
+			this.ctrlAdvEstimationSettings.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.ctrlAdvEstimationSettings.Location = new System.Drawing.Point(4, 0);
 			this.ctrlAdvEstimationSettings.Name = "ctrlAdvEstimationSettings";
 			this.ctrlAdvEstimationSettings.Size = new System.Drawing.Size(352, 304);
@@ -1178,19 +1183,20 @@ namespace CBCHBWin
 			// the project does not mark it changed.
 			bool bTemp;
 			bTemp = bIsDirty;
+			IProject.UIInitialize(true);
 
 			// Get all the settings for this project
 			richTextBoxNotes.Rtf = IProject.GetNotes();
 
 			// attributes...
 			int nAtts, a, j;
-			nAtts = ((IAttributeInfo)IProject).GetAttributeCount();
+			nAtts = IProject.AttributeInfo.AttributeCount;
 			for(a=0; a<nAtts; a++)
 			{
 				listViewAttributes.Items.Add(
 					new ListViewItem(new string[] {
-													  ((IAttributeInfo)IProject).GetAttributeLabel(a),
-													  ((IAttributeInfo)IProject).GetAttributeCodingMethodString(a)
+													  IProject.AttributeInfo.GetAttributeLabel(a),
+													  IProject.AttributeInfo.GetAttributeCodingMethod(a).ToDescription()
 												  }
 						)
 					);
@@ -1208,21 +1214,21 @@ namespace CBCHBWin
 				iCachedLevelValueColumnWidth = 100;
 
 			// data file...
-			textBoxDataFile.Text = ((IChoiceData)IProject).GetDataFile();
+			textBoxDataFile.Text = IProject.DataInfo.GetDataFile();
 			
 			// population...
 			int nTasks;
-			nTasks = ((IChoiceTaskInfo)IProject).GetTaskCount();
+			nTasks = IProject.TaskListInfo.GetTaskCount();
 			for(j=0; j<nTasks; j++)
 			{
 				ListViewItem i;
 				i = new ListViewItem(new string[] {
-													  ((IChoiceTaskInfo)IProject).GetTaskLabel(j),
-													  ((IChoiceTaskInfo)IProject).GetTaskType(j).ToString()
+													  IProject.TaskListInfo.GetTaskLabel(j),
+													  IProject.TaskListInfo.GetTaskType(j).ToString()
 												  }
 						);
 				// The check state is set before the item is added to the list.
-				i.Checked = ((IChoiceTaskInfo)IProject).GetIncludeTask(j);
+				i.Checked = IProject.TaskListInfo.GetIncludeTask(j);
 
 				listViewTaskList.Items.Add(i);
 			}
@@ -1245,6 +1251,7 @@ namespace CBCHBWin
 			// their results into bIsDirty. Restoring the saved value keeps the dirty state the
 			// project had when the window opened.
 			bIsDirty = bTemp;
+			IProject.UIInitialize(false);
 		}
 
 		/// <summary>Close the project file</summary>
@@ -1300,9 +1307,9 @@ namespace CBCHBWin
 			try
 			{
 				// Save the project to its current file
-				bIsDirty = IProject.Save();
-				// Save returns the project's new dirty status, which replaces the flag instead of
-				// being ORed into it.
+				IProject.Save();
+				// The project's new dirty status replaces the flag instead of being ORed into it.
+				bIsDirty = IProject.GetDirtyStatus();
 				bEventOccurred = true;
 			}
 			catch (Exception exc)
@@ -1319,7 +1326,7 @@ namespace CBCHBWin
 		{
 			SaveFileDialog sfdSave;
 			sfdSave = new SaveFileDialog();
-			sfdSave.Filter = CBCHBProjectInfo.FileFilter;
+			sfdSave.Filter = CBCHBProject.CBCHBProject.ProjectFilter;
 			sfdSave.AddExtension = true;
 			sfdSave.DefaultExt = "cbchb";
 			sfdSave.InitialDirectory = IProject.GetProjectPath();
@@ -1349,7 +1356,7 @@ namespace CBCHBWin
 
 		private void menuItemToolsCreateValFile_Click(object sender, System.EventArgs e)
 		{
-			((IExportLegacyFiles)IProject).CreateVALFile(statusProject, this);
+			((IExportLegacyFiles)IProject).CreateVALFile(statusProject, new FeedbackRequest(this));
 		}
 
 		/// <summary>
@@ -1449,23 +1456,22 @@ namespace CBCHBWin
 				// get errors...
 				if (IProject != null)
 				{
-					QueryErrorInfo[] pErrorInfo = null;
-					IProject.QueryErrors(ref pErrorInfo);
+					IErrorQueryInfo[] pErrorInfo = System.Linq.Enumerable.ToArray(IProject.QueryErrors());
 
 					bool bIsAnyErrors = false;
 
 					// add them...
 					if (pErrorInfo != null && pErrorInfo.Length > 0)
 					{
-						foreach (QueryErrorInfo qei in pErrorInfo)
+						foreach (IErrorQueryInfo qei in pErrorInfo)
 						{
 							// Only entries at Error level block estimation; warnings are listed
 							// but leave the Estimate button and menu enabled.
-							if (qei.Type == QueryErrorInfo.ErrorType.CBCErrorLevel_Error)
+							if (qei.Type == ErrorQueryType.Error)
 								bIsAnyErrors = true;
 
 							// The image index is the numeric value of the error type, so the order
-							// of images in imageListChecklist must match the ErrorType values.
+							// of images in imageListChecklist must match the ErrorQueryType values.
 							listViewCheckList.Items.Add(new ListViewItem(
 								new string[]{qei.Text}, (int)qei.Type)
 								);
@@ -1542,13 +1548,14 @@ namespace CBCHBWin
 			statusProject.Focus();
 
 			// do estimation...
-			CBCHBProjectEstimation.EstimateProject(IProject.GetProjectFileName(),
+			CBCHBProject.CBCHBProject.EstimateProject(IProject.GetProjectFileName(),
 				new CBCHBProjectLock(),
-				IUserID,
+				new UserIDLicense(IUserID),
+				false,
 				new CoUtilGraphLib.UtilityGraphClass(),
 				this.Handle,
 				statusProject, 
-				this,
+				new FeedbackRequest(this),
 				this.IAppSettings);
 				
 			// restore the tabs
@@ -1580,10 +1587,10 @@ namespace CBCHBWin
 		private void SetCodingMenuCheck(AttributeCodingMethod coding)
 		{
 			// check only the current coding...
-			menuItemCodingPartWorth.Checked = (coding==AttributeCodingMethod.CBCAttributeCoding_PartWorth);
-			menuItemCodingLinear.Checked = (coding==AttributeCodingMethod.CBCAttributeCoding_Linear);
-			menuItemCodingUserSpecified.Checked = (coding==AttributeCodingMethod.CBCAttributeCoding_UserSpecified);
-			menuItemCodingExcluded.Checked = (coding==AttributeCodingMethod.CBCAttributeCoding_Excluded);
+			menuItemCodingPartWorth.Checked = (coding==AttributeCodingMethod.PartWorth);
+			menuItemCodingLinear.Checked = (coding==AttributeCodingMethod.Linear);
+			menuItemCodingUserSpecified.Checked = (coding==AttributeCodingMethod.UserSpecified);
+			menuItemCodingExcluded.Checked = (coding==AttributeCodingMethod.Excluded);
 		}
 
 		/// <summary>Sets the width of the level value column based on the attribute type</summary>
@@ -1594,7 +1601,7 @@ namespace CBCHBWin
 			// its width to 0 and the last visible width is remembered. For example, if the user
 			// widens it to 140, switching to part-worth caches 140 and hides the column, and
 			// switching back to linear restores 140.
-			if (coding==AttributeCodingMethod.CBCAttributeCoding_Linear)
+			if (coding==AttributeCodingMethod.Linear)
 			{
 				if (columnHeaderLevelValue.Width == 0 && iCachedLevelValueColumnWidth>0)
 				{
@@ -1633,13 +1640,13 @@ namespace CBCHBWin
 				// rebuild update both sides together.
 				int nIdx = listViewAttributes.SelectedIndices[0]; // attribute index
 				int l,nLevels;
-				nLevels = ((IAttributeLevelInfo)IProject).GetAttributeLevelCount(nIdx);
+				nLevels = IProject.AttributeInfo.GetAttributeLevelCount(nIdx);
 				for(l=0; l<nLevels; l++)
 				{
 					listViewLevelInfo.Items.Add(new ListViewItem(
 						new string[]{
-										((IAttributeLevelInfo)IProject).GetAttributeLevelLabel(nIdx, l),
-										((IAttributeLevelInfo)IProject).GetAttributeLevelValue(nIdx, l).ToString()
+										IProject.AttributeInfo.GetAttributeLevelLabel(nIdx, l),
+										IProject.AttributeInfo.GetAttributeLevelValue(nIdx, l).ToString()
 									}
 						));
 
@@ -1647,7 +1654,7 @@ namespace CBCHBWin
 
 				// set coding menu...
 				AttributeCodingMethod coding;
-				coding = ((IAttributeInfo)IProject).GetAttributeCodingMethod(nIdx);
+				coding = IProject.AttributeInfo.GetAttributeCodingMethod(nIdx);
 				SetCodingMenuCheck(coding);
 
 				// apply visibility...
@@ -1655,8 +1662,8 @@ namespace CBCHBWin
 				{
 					// Part-worth and linear both show an editable level list; they differ only in
 					// whether the Value column is visible.
-					case AttributeCodingMethod.CBCAttributeCoding_PartWorth:
-					case AttributeCodingMethod.CBCAttributeCoding_Linear:
+					case AttributeCodingMethod.PartWorth:
+					case AttributeCodingMethod.Linear:
 						groupBoxLevelInfo.Enabled = true;
 						listViewLevelInfo.Enabled = true;
 						listViewLevelInfo.Visible = true;
@@ -1664,14 +1671,14 @@ namespace CBCHBWin
 						break;
 					// User-specified attributes have no editable levels; the level list is hidden
 					// and the explanatory label is shown in its place.
-					case AttributeCodingMethod.CBCAttributeCoding_UserSpecified:
+					case AttributeCodingMethod.UserSpecified:
 						groupBoxLevelInfo.Enabled = true;
 						listViewLevelInfo.Visible = false;
 						lblUserSpecifiedAtt.Visible = true;
 						break;
 					// Excluded attributes still list their levels, but the whole level box is
 					// disabled so they cannot be edited.
-					case AttributeCodingMethod.CBCAttributeCoding_Excluded:
+					case AttributeCodingMethod.Excluded:
 						groupBoxLevelInfo.Enabled = false;
 						listViewLevelInfo.Enabled = false;
 						listViewLevelInfo.Visible = true;
@@ -1702,7 +1709,7 @@ namespace CBCHBWin
 			// Accepted labels are stored untrimmed.
 			if (e.Label != null && e.Label.Trim() != null && e.Label.Trim().Length > 0)
 			{
-				bIsDirty |= IProject.SetAttributeLabel(e.Item, e.Label);
+				bIsDirty |= IProject.AttributeInfo.SetAttributeLabel(e.Item, e.Label);
 				bEventOccurred = true;
 			}
 			else
@@ -1715,10 +1722,10 @@ namespace CBCHBWin
 			// "Attribute4". After a removal this can repeat an existing label: removing one of
 			// three and adding again gives a second "Attribute3".
 			string sLabel = string.Format("Attribute{0}", listViewAttributes.Items.Count+1);
-			bIsDirty |= IProject.AddAttribute(sLabel, AttributeCodingMethod.CBCAttributeCoding_PartWorth, AttributeRankOrder.CBCAttributeRankOrder_None);
+			bIsDirty |= IProject.AttributeInfo.AddAttribute(sLabel, AttributeCodingMethod.PartWorth, AttributeRankOrder.None);
 			bEventOccurred = true;
 			listViewAttributes.Items.Add(new ListViewItem(
-				new string[]{sLabel, ((IAttributeInfo)IProject).GetAttributeCodingMethodString(AttributeCodingMethod.CBCAttributeCoding_PartWorth)})
+				new string[]{sLabel, AttributeCodingMethod.PartWorth.ToDescription()})
 				);
 		}
 
@@ -1734,7 +1741,7 @@ namespace CBCHBWin
 			int nIdx = listViewAttributes.SelectedIndices[0];
 			// Removing from the project before removing from the list keeps both sides at the same
 			// index. The index comes from the current selection, so a selection must exist.
-			bIsDirty |= IProject.RemoveAttribute(nIdx);
+			bIsDirty |= IProject.AttributeInfo.RemoveAttribute(nIdx);
 			bEventOccurred = true;
 
 			// remove from list
@@ -1753,16 +1760,16 @@ namespace CBCHBWin
 		/// </summary>
 		private void menuItemCodingPartWorth_Click(object sender, System.EventArgs e)
 		{
-			SetCodingMenuCheck(AttributeCodingMethod.CBCAttributeCoding_PartWorth);
-			SetLevelValueColumnWidth(AttributeCodingMethod.CBCAttributeCoding_PartWorth);
+			SetCodingMenuCheck(AttributeCodingMethod.PartWorth);
+			SetLevelValueColumnWidth(AttributeCodingMethod.PartWorth);
 
 			if (listViewAttributes.SelectedIndices.Count > 0)
 			{
 				int nIdx = listViewAttributes.SelectedIndices[0];
-				bIsDirty |= IProject.SetAttributeCodingMethod(nIdx, AttributeCodingMethod.CBCAttributeCoding_PartWorth);
+				bIsDirty |= IProject.AttributeInfo.SetAttributeCodingMethod(nIdx, AttributeCodingMethod.PartWorth);
 				bEventOccurred = true;
 				listViewAttributes.Items[nIdx].SubItems[1].Text = 
-					((IAttributeInfo)IProject).GetAttributeCodingMethodString(nIdx);
+					IProject.AttributeInfo.GetAttributeCodingMethod(nIdx).ToDescription();
 
 				groupBoxLevelInfo.Enabled = true;
 				listViewLevelInfo.Enabled = true;
@@ -1773,16 +1780,16 @@ namespace CBCHBWin
 
 		private void menuItemCodingLinear_Click(object sender, System.EventArgs e)
 		{
-			SetCodingMenuCheck(AttributeCodingMethod.CBCAttributeCoding_Linear);
-			SetLevelValueColumnWidth(AttributeCodingMethod.CBCAttributeCoding_Linear);
+			SetCodingMenuCheck(AttributeCodingMethod.Linear);
+			SetLevelValueColumnWidth(AttributeCodingMethod.Linear);
 
 			if (listViewAttributes.SelectedIndices.Count > 0)
 			{
 				int nIdx = listViewAttributes.SelectedIndices[0];
-				bIsDirty |= IProject.SetAttributeCodingMethod(nIdx, AttributeCodingMethod.CBCAttributeCoding_Linear);
+				bIsDirty |= IProject.AttributeInfo.SetAttributeCodingMethod(nIdx, AttributeCodingMethod.Linear);
 				bEventOccurred = true;
 				listViewAttributes.Items[nIdx].SubItems[1].Text = 
-					((IAttributeInfo)IProject).GetAttributeCodingMethodString(nIdx);
+					IProject.AttributeInfo.GetAttributeCodingMethod(nIdx).ToDescription();
 
 				groupBoxLevelInfo.Enabled = true;
 				listViewLevelInfo.Enabled = true;
@@ -1793,16 +1800,16 @@ namespace CBCHBWin
 
 		private void menuItemCodingUserSpecified_Click(object sender, System.EventArgs e)
 		{
-			SetCodingMenuCheck(AttributeCodingMethod.CBCAttributeCoding_UserSpecified);
-			SetLevelValueColumnWidth(AttributeCodingMethod.CBCAttributeCoding_UserSpecified);
+			SetCodingMenuCheck(AttributeCodingMethod.UserSpecified);
+			SetLevelValueColumnWidth(AttributeCodingMethod.UserSpecified);
 
 			if (listViewAttributes.SelectedIndices.Count > 0)
 			{
 				int nIdx = listViewAttributes.SelectedIndices[0];
-				bIsDirty |= IProject.SetAttributeCodingMethod(nIdx, AttributeCodingMethod.CBCAttributeCoding_UserSpecified);
+				bIsDirty |= IProject.AttributeInfo.SetAttributeCodingMethod(nIdx, AttributeCodingMethod.UserSpecified);
 				bEventOccurred = true;
 				listViewAttributes.Items[nIdx].SubItems[1].Text = 
-					((IAttributeInfo)IProject).GetAttributeCodingMethodString(nIdx);
+					IProject.AttributeInfo.GetAttributeCodingMethod(nIdx).ToDescription();
 
 				groupBoxLevelInfo.Enabled = true;
 				listViewLevelInfo.Visible = false;
@@ -1812,16 +1819,16 @@ namespace CBCHBWin
 
 		private void menuItemCodingExcluded_Click(object sender, System.EventArgs e)
 		{
-			SetCodingMenuCheck(AttributeCodingMethod.CBCAttributeCoding_Excluded);
-			SetLevelValueColumnWidth(AttributeCodingMethod.CBCAttributeCoding_Excluded);
+			SetCodingMenuCheck(AttributeCodingMethod.Excluded);
+			SetLevelValueColumnWidth(AttributeCodingMethod.Excluded);
 
 			if (listViewAttributes.SelectedIndices.Count > 0)
 			{
 				int nIdx = listViewAttributes.SelectedIndices[0];
-				bIsDirty |= IProject.SetAttributeCodingMethod(nIdx, AttributeCodingMethod.CBCAttributeCoding_Excluded);
+				bIsDirty |= IProject.AttributeInfo.SetAttributeCodingMethod(nIdx, AttributeCodingMethod.Excluded);
 				bEventOccurred = true;
 				listViewAttributes.Items[nIdx].SubItems[1].Text = 
-					((IAttributeInfo)IProject).GetAttributeCodingMethodString(nIdx);
+					IProject.AttributeInfo.GetAttributeCodingMethod(nIdx).ToDescription();
 
 				groupBoxLevelInfo.Enabled = false;
 				listViewLevelInfo.Enabled = false;
@@ -1846,7 +1853,7 @@ namespace CBCHBWin
 			{
 				// The level belongs to the attribute currently selected in the attribute list, so
 				// that selection must still exist when the edit completes.
-				bIsDirty |= IProject.SetAttributeLevelLabel(
+				bIsDirty |= IProject.AttributeInfo.SetAttributeLevelLabel(
 					listViewAttributes.SelectedIndices[0], 
 					e.Item, e.Label);
 				bEventOccurred = true;
@@ -1863,7 +1870,7 @@ namespace CBCHBWin
 			// levels, the new one is "Level4" with value 4.
 			double dbLevelValue = (double)listViewLevelInfo.Items.Count+1;
 
-			bIsDirty |= IProject.AddAttributeLevel(
+			bIsDirty |= IProject.AttributeInfo.AddAttributeLevel(
 				listViewAttributes.SelectedIndices[0], sLabel, dbLevelValue);
 			bEventOccurred = true;
 
@@ -1881,7 +1888,7 @@ namespace CBCHBWin
 
 			// remove from project...
 			int nLevel = listViewLevelInfo.SelectedIndices[0];
-			bIsDirty |= IProject.RemoveAttributeLevel(listViewAttributes.SelectedIndices[0], nLevel);
+			bIsDirty |= IProject.AttributeInfo.RemoveAttributeLevel(listViewAttributes.SelectedIndices[0], nLevel);
 			bEventOccurred = true;
 
 			// remove from list
@@ -1906,14 +1913,14 @@ namespace CBCHBWin
 
 			FormEditLevelValue dlgLevel;
 			dlgLevel = new FormEditLevelValue();
-			dlgLevel.LevelValue = ((IAttributeLevelInfo)IProject).GetAttributeLevelValue(
+			dlgLevel.LevelValue = IProject.AttributeInfo.GetAttributeLevelValue(
 				nAttIdx, nLevelIdx);
 
 			if (dlgLevel.ShowDialog() == DialogResult.OK)
 			{
 				double dbValue;
 				dbValue = dlgLevel.LevelValue;
-				bIsDirty |= IProject.SetAttributeLevelValue(nAttIdx, nLevelIdx, dbValue);
+				bIsDirty |= IProject.AttributeInfo.SetAttributeLevelValue(nAttIdx, nLevelIdx, dbValue);
 				bEventOccurred = true;
 				listViewLevelInfo.Items[nLevelIdx].SubItems[1].Text = dbValue.ToString();
 			}
@@ -1928,10 +1935,10 @@ namespace CBCHBWin
 		private string FormatInteraction(int iIdx)
 		{
 			int iAtt1 = 0, iAtt2 = 0;
-			((IAttributeInteractionInfo)IProject).GetInteraction(iIdx, ref iAtt1, ref iAtt2);
+			IProject.AttributeInfo.GetInteraction(iIdx, ref iAtt1, ref iAtt2);
 
-			string sAtt1 = ((IAttributeInfo)IProject).GetAttributeLabel(iAtt1);
-			string sAtt2 = ((IAttributeInfo)IProject).GetAttributeLabel(iAtt2);
+			string sAtt1 = IProject.AttributeInfo.GetAttributeLabel(iAtt1);
+			string sAtt2 = IProject.AttributeInfo.GetAttributeLabel(iAtt2);
 
 			// For example, with attributes labelled Brand and Price this gives "'Brand' interacts
 			// with 'Price'".
@@ -1943,7 +1950,7 @@ namespace CBCHBWin
 		{
 			// The interaction list is rebuilt from the project after every add, remove or edit so
 			// that list positions always equal project interaction indices.
-			int nInt = ((IAttributeInteractionInfo)IProject).GetInteractionCount();
+			int nInt = IProject.AttributeInfo.InteractionCount;
 			// Clear also removes columns. This list runs in List view and needs none.
 			listViewInteractions.Clear();
 			for(int j=0; j<nInt; ++j)
@@ -1973,7 +1980,7 @@ namespace CBCHBWin
 			{
 				// The dialog receives the project so it can offer the attribute list. The pair it
 				// returns is added as entered.
-				bIsDirty |= ((IAttributeInteractionInfo)IProject).AddInteraction(dlgAE.Attribute1, dlgAE.Attribute2);
+				bIsDirty |= IProject.AttributeInfo.AddInteraction(dlgAE.Attribute1, dlgAE.Attribute2);
 				bEventOccurred = true;
 				PopulateInteractions();
 			}
@@ -1989,7 +1996,7 @@ namespace CBCHBWin
 					MessageBoxButtons.YesNo,
 					MessageBoxIcon.Question) == DialogResult.No) return;
 
-				bIsDirty |= ((IAttributeInteractionInfo)IProject).RemoveInteraction(listViewInteractions.SelectedIndices[0]);
+				bIsDirty |= IProject.AttributeInfo.RemoveInteraction(listViewInteractions.SelectedIndices[0]);
 				bEventOccurred = true;
 				PopulateInteractions();
 			}
@@ -2016,7 +2023,7 @@ namespace CBCHBWin
 
 				if (dlgAE.ShowDialog() == DialogResult.OK)
 				{
-					bIsDirty |= ((IAttributeInteractionInfo)IProject).SetInteraction(
+					bIsDirty |= IProject.AttributeInfo.SetInteraction(
 						listViewInteractions.SelectedIndices[0],
 						dlgAE.Attribute1, 
 						dlgAE.Attribute2);
@@ -2043,7 +2050,8 @@ namespace CBCHBWin
 			this.Cursor = Cursors.WaitCursor;
 
 			// insert attributes...
-			bIsDirty |= IProject.BuildAttributeTableFromDataFile();
+			IProject.BuildAttributesFromDataFile();
+			bIsDirty |= IProject.GetDirtyStatus();
 			bEventOccurred = true;
 			// The list is cleared after the project rebuild and then refilled from the project, so
 			// it reflects what the data file produced, not the old entries.
@@ -2051,13 +2059,13 @@ namespace CBCHBWin
 
 			// populate...
 			int nAtts, a;
-			nAtts = ((IAttributeInfo)IProject).GetAttributeCount();
+			nAtts = IProject.AttributeInfo.AttributeCount;
 			for(a=0; a<nAtts; a++)
 			{
 				listViewAttributes.Items.Add(
 					new ListViewItem(new string[] {
-													  ((IAttributeInfo)IProject).GetAttributeLabel(a),
-													  ((IAttributeInfo)IProject).GetAttributeCodingMethodString(a)
+													  IProject.AttributeInfo.GetAttributeLabel(a),
+													  IProject.AttributeInfo.GetAttributeCodingMethod(a).ToDescription()
 												  }
 						)
 					);
@@ -2077,16 +2085,16 @@ namespace CBCHBWin
 		/// </summary>
 		private void menuItemAllPartWorth_Click(object sender, System.EventArgs e)
 		{
-			SetCodingMenuCheck(AttributeCodingMethod.CBCAttributeCoding_PartWorth);
-			SetLevelValueColumnWidth(AttributeCodingMethod.CBCAttributeCoding_PartWorth);
+			SetCodingMenuCheck(AttributeCodingMethod.PartWorth);
+			SetLevelValueColumnWidth(AttributeCodingMethod.PartWorth);
 
-			int nCount = ((IAttributeInfo)IProject).GetAttributeCount();
+			int nCount = IProject.AttributeInfo.AttributeCount;
 			for(int z=0; z<nCount; ++z)
 			{
-				bIsDirty |= IProject.SetAttributeCodingMethod(z, AttributeCodingMethod.CBCAttributeCoding_PartWorth);
+				bIsDirty |= IProject.AttributeInfo.SetAttributeCodingMethod(z, AttributeCodingMethod.PartWorth);
 				bEventOccurred = true;
 				listViewAttributes.Items[z].SubItems[1].Text = 
-					((IAttributeInfo)IProject).GetAttributeCodingMethodString(z);
+					IProject.AttributeInfo.GetAttributeCodingMethod(z).ToDescription();
 
 				groupBoxLevelInfo.Enabled = true;
 				listViewLevelInfo.Enabled = true;
@@ -2097,16 +2105,16 @@ namespace CBCHBWin
 
 		private void menuItemAllLinear_Click(object sender, System.EventArgs e)
 		{
-			SetCodingMenuCheck(AttributeCodingMethod.CBCAttributeCoding_Linear);
-			SetLevelValueColumnWidth(AttributeCodingMethod.CBCAttributeCoding_Linear);
+			SetCodingMenuCheck(AttributeCodingMethod.Linear);
+			SetLevelValueColumnWidth(AttributeCodingMethod.Linear);
 
-			int nCount = ((IAttributeInfo)IProject).GetAttributeCount();
+			int nCount = IProject.AttributeInfo.AttributeCount;
 			for(int z=0; z<nCount; ++z)
 			{
-				bIsDirty |= IProject.SetAttributeCodingMethod(z, AttributeCodingMethod.CBCAttributeCoding_Linear);
+				bIsDirty |= IProject.AttributeInfo.SetAttributeCodingMethod(z, AttributeCodingMethod.Linear);
 				bEventOccurred = true;
 				listViewAttributes.Items[z].SubItems[1].Text = 
-					((IAttributeInfo)IProject).GetAttributeCodingMethodString(z);
+					IProject.AttributeInfo.GetAttributeCodingMethod(z).ToDescription();
 
 				groupBoxLevelInfo.Enabled = true;
 				listViewLevelInfo.Enabled = true;
@@ -2117,16 +2125,16 @@ namespace CBCHBWin
 
 		private void menuItemAllUserSpecified_Click(object sender, System.EventArgs e)
 		{
-			SetCodingMenuCheck(AttributeCodingMethod.CBCAttributeCoding_UserSpecified);
-			SetLevelValueColumnWidth(AttributeCodingMethod.CBCAttributeCoding_UserSpecified);
+			SetCodingMenuCheck(AttributeCodingMethod.UserSpecified);
+			SetLevelValueColumnWidth(AttributeCodingMethod.UserSpecified);
 
-			int nCount = ((IAttributeInfo)IProject).GetAttributeCount();
+			int nCount = IProject.AttributeInfo.AttributeCount;
 			for(int z=0; z<nCount; ++z)
 			{
-				bIsDirty |= IProject.SetAttributeCodingMethod(z, AttributeCodingMethod.CBCAttributeCoding_UserSpecified);
+				bIsDirty |= IProject.AttributeInfo.SetAttributeCodingMethod(z, AttributeCodingMethod.UserSpecified);
 				bEventOccurred = true;
 				listViewAttributes.Items[z].SubItems[1].Text = 
-					((IAttributeInfo)IProject).GetAttributeCodingMethodString(z);
+					IProject.AttributeInfo.GetAttributeCodingMethod(z).ToDescription();
 
 				groupBoxLevelInfo.Enabled = true;
 				listViewLevelInfo.Visible = false;
@@ -2136,16 +2144,16 @@ namespace CBCHBWin
 
 		private void menuItemAllExcluded_Click(object sender, System.EventArgs e)
 		{
-			SetCodingMenuCheck(AttributeCodingMethod.CBCAttributeCoding_Excluded);
-			SetLevelValueColumnWidth(AttributeCodingMethod.CBCAttributeCoding_Excluded);
+			SetCodingMenuCheck(AttributeCodingMethod.Excluded);
+			SetLevelValueColumnWidth(AttributeCodingMethod.Excluded);
 
-			int nCount = ((IAttributeInfo)IProject).GetAttributeCount();
+			int nCount = IProject.AttributeInfo.AttributeCount;
 			for(int z=0; z<nCount; ++z)
 			{
-				bIsDirty |= IProject.SetAttributeCodingMethod(z, AttributeCodingMethod.CBCAttributeCoding_Excluded);
+				bIsDirty |= IProject.AttributeInfo.SetAttributeCodingMethod(z, AttributeCodingMethod.Excluded);
 				bEventOccurred = true;
 				listViewAttributes.Items[z].SubItems[1].Text = 
-					((IAttributeInfo)IProject).GetAttributeCodingMethodString(z);
+					IProject.AttributeInfo.GetAttributeCodingMethod(z).ToDescription();
 
 				groupBoxLevelInfo.Enabled = false;
 				listViewLevelInfo.Enabled = false;
@@ -2165,7 +2173,7 @@ namespace CBCHBWin
 		private void textBoxDataFile_TextChanged(object sender, System.EventArgs e)
 		{
 			// update project...
-			bIsDirty |= IProject.SetDataFile(textBoxDataFile.Text);
+			bIsDirty |= IProject.DataInfo.SetDataFile(textBoxDataFile.Text);
 			bEventOccurred = true;
 
 			// enable data buttons based on file-name validity...
@@ -2183,7 +2191,7 @@ namespace CBCHBWin
 			OpenFileDialog ofdOpen;
 			ofdOpen = new OpenFileDialog();
 			ofdOpen.Filter = 
-				CBCHBProjectInfo.DataFileFilter;
+				BRASATEC.Data.CBC.LegacyChoiceFileReader.FileFilter;
 			ofdOpen.InitialDirectory = IProject.GetProjectPath();
 			ofdOpen.RestoreDirectory = true;
 
@@ -2252,8 +2260,8 @@ namespace CBCHBWin
 				FormTextReport ftr = new FormTextReport();
 				// GetChoiceDataSummary can take time, so the wait cursor and status message are
 				// set before it and restored after the window is shown.
-				ftr.Title = string.Format("Summary of '{0}'", ((IChoiceData)IProject).GetDataFile());
-				ftr.TextReport = ((IChoiceData)IProject).GetChoiceDataSummary(statusProject);
+				ftr.Title = string.Format("Summary of '{0}'", IProject.DataInfo.GetDataFile());
+				ftr.TextReport = IProject.DataInfo.GetChoiceDataSummary(statusProject);
 				ftr.DataFont = ((FormMain)MdiParent).GetDataEditorFont();
 				ftr.MdiParent = this.MdiParent;
 				ftr.Show();
@@ -2286,8 +2294,8 @@ namespace CBCHBWin
 				// Task list positions are used as project task indices, the same mirroring rule as
 				// for attributes.
 				int nIdx = listViewTaskList.SelectedIndices[0];
-				menuItemTaskTypeRandom.Checked = (((IChoiceTaskInfo)IProject).GetTaskType(nIdx) == ChoiceTaskType.CBCTaskType_Random);
-				menuItemTaskTypeFixed.Checked = (((IChoiceTaskInfo)IProject).GetTaskType(nIdx) == ChoiceTaskType.CBCTaskType_Fixed);
+				menuItemTaskTypeRandom.Checked = (IProject.TaskListInfo.GetTaskType(nIdx) == ChoiceTaskType.Random);
+				menuItemTaskTypeFixed.Checked = (IProject.TaskListInfo.GetTaskType(nIdx) == ChoiceTaskType.Holdout);
 			}
 		}
 
@@ -2299,7 +2307,7 @@ namespace CBCHBWin
 		{
 			if (e.Label != null && e.Label.Trim() != null && e.Label.Trim().Length > 0)
 			{
-				bIsDirty |= IProject.SetTaskLabel(e.Item, e.Label);
+				bIsDirty |= IProject.TaskListInfo.SetTaskLabel(e.Item, e.Label);
 				bEventOccurred = true;
 			}
 			else
@@ -2313,7 +2321,7 @@ namespace CBCHBWin
 		private void listViewTaskList_ItemCheck(object sender, System.Windows.Forms.ItemCheckEventArgs e)
 		{
 			// update project...
-			bIsDirty |= IProject.SetIncludeTask(e.Index, e.NewValue == CheckState.Checked);
+			bIsDirty |= IProject.TaskListInfo.SetIncludeTask(e.Index, e.NewValue == CheckState.Checked);
 			bEventOccurred = true;
 		}
 
@@ -2322,10 +2330,10 @@ namespace CBCHBWin
 			// The default name is the count plus one; with five tasks, the new one is "Task6". New
 			// tasks are random and included.
 			string sLabel = string.Format("Task{0}", listViewTaskList.Items.Count+1);
-			bIsDirty |= IProject.AddTask(sLabel, ChoiceTaskType.CBCTaskType_Random, true);
+			bIsDirty |= IProject.TaskListInfo.AddTask(sLabel, ChoiceTaskType.Random, true);
 			bEventOccurred = true;
 			ListViewItem i;
-			i = new ListViewItem(new string[]{sLabel, ChoiceTaskType.CBCTaskType_Random.ToString()});
+			i = new ListViewItem(new string[]{sLabel, ChoiceTaskType.Random.ToString()});
 			i.Checked = true;
 
 			listViewTaskList.Items.Add(i);
@@ -2343,7 +2351,7 @@ namespace CBCHBWin
 			int nIdx = listViewTaskList.SelectedIndices[0];
 			// The project is updated first, then the list item at the same index is removed,
 			// keeping indices aligned.
-			bIsDirty |= IProject.RemoveTask(nIdx);
+			bIsDirty |= IProject.TaskListInfo.RemoveTask(nIdx);
 			bEventOccurred = true;
 
 			// remove from list
@@ -2358,9 +2366,9 @@ namespace CBCHBWin
 			// Relies on a selected task; the Change Task Type menu is enabled only when one
 			// exists.
 			int nIdx = listViewTaskList.SelectedIndices[0];
-			bIsDirty |= IProject.SetTaskType(nIdx, ChoiceTaskType.CBCTaskType_Random);
+			bIsDirty |= IProject.TaskListInfo.SetTaskType(nIdx, ChoiceTaskType.Random);
 			bEventOccurred = true;
-			listViewTaskList.Items[nIdx].SubItems[1].Text = ChoiceTaskType.CBCTaskType_Random.ToString();
+			listViewTaskList.Items[nIdx].SubItems[1].Text = ChoiceTaskType.Random.ToString();
 		}
 
 		/// <summary>
@@ -2372,7 +2380,7 @@ namespace CBCHBWin
 			menuItemTaskTypeFixed.Checked = true;
 
 			int nIdx = listViewTaskList.SelectedIndices[0];
-			bIsDirty |= IProject.SetTaskType(nIdx, ChoiceTaskType.CBCTaskType_Fixed);
+			bIsDirty |= IProject.TaskListInfo.SetTaskType(nIdx, ChoiceTaskType.Holdout);
 			bEventOccurred = true;
 			listViewTaskList.Items[nIdx].SubItems[1].Text = "Holdout";
 
@@ -2383,7 +2391,7 @@ namespace CBCHBWin
 				MessageBoxIcon.Question) == DialogResult.No) return;
 
 			// Declining leaves the holdout task included.
-			bIsDirty |= IProject.SetIncludeTask(nIdx, false);
+			bIsDirty |= IProject.TaskListInfo.SetIncludeTask(nIdx, false);
 			bEventOccurred = true;
 			// Unchecking the item also fires ItemCheck, which repeats the same include update on
 			// the project.
@@ -2406,7 +2414,7 @@ namespace CBCHBWin
 			this.Cursor = Cursors.WaitCursor;
 
 			// insert tasks...
-			bIsDirty |= IProject.BuildTaskListFromDataFile();
+			bIsDirty |= IProject.TaskListInfo.BuildTaskListFromDataFile();
 			bEventOccurred = true;
 			// Tasks, labels and include flags are all taken from the rebuilt project; earlier list
 			// contents are discarded.
@@ -2414,14 +2422,14 @@ namespace CBCHBWin
 
 			// populate...
 			int nCount, i;
-			nCount = ((IChoiceTaskInfo)IProject).GetTaskCount();
+			nCount = IProject.TaskListInfo.GetTaskCount();
 			for(i=0; i<nCount; ++i) 
 			{
 				ListViewItem l;
 				l = new ListViewItem(
-					new string[]{((IChoiceTaskInfo)IProject).GetTaskLabel(i),
-									((IChoiceTaskInfo)IProject).GetTaskType(i).ToString()});
-				l.Checked = ((IChoiceTaskInfo)IProject).GetIncludeTask(i);
+					new string[]{IProject.TaskListInfo.GetTaskLabel(i),
+									IProject.TaskListInfo.GetTaskType(i).ToString()});
+				l.Checked = IProject.TaskListInfo.GetIncludeTask(i);
 
 				listViewTaskList.Items.Add(l);
 			}

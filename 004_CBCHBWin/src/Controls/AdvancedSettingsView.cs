@@ -5,6 +5,7 @@ using CBCHBWin.CBCHBProject;
 using BRASATEC.Data.HierarchicalBayes;
 using BRASATEC.Forms.Controls;
 using BRASATEC.Forms;
+using BRASATEC.Application;
 
 namespace CBCHBWin.Controls
 {
@@ -36,6 +37,11 @@ namespace CBCHBWin.Controls
       }
     }
     
+    /// <summary>
+    /// Raised for every change to the project, the edits made in this view included.
+    /// </summary>
+    public event DirtyEventHandler DirtyChanged;
+
     public bool PriorCovMatrixClosed
     {
       get {return ckpCustomPriorCov.Closed;}
@@ -106,6 +112,13 @@ namespace CBCHBWin.Controls
       IProject.AlphaMatrixInfo.GetAlphaMatrixType(ref enumDefaultAlpha);
       viewAlphaMatrix.AlphaMatrixInfo = IProject.AlphaMatrixInfo;
       IProject.DemographicData.DemographicFileChanged += new EventHandler(DemographicData_DemographicFileChanged);
+      IProject.DirtyChanged += new DirtyEventHandler(Project_DirtyChanged);
+    }
+
+    private void Project_DirtyChanged(object sender, DirtyEventArgs e)
+    {
+      if (DirtyChanged != null)
+        DirtyChanged(this, e);
     }
 
 
