@@ -234,7 +234,6 @@ namespace CBCHBWin.CBCHBCon
         {
             private AutomationStatusHandler handler;
             private string strLastMessage;
-            private bool bCalled, bEndedOnMessage;
 
             public ConsoleStatus(AutomationStatusHandler handler)
             {
@@ -242,18 +241,15 @@ namespace CBCHBWin.CBCHBCon
             }
 
             /// <summary>
-            /// Why estimation failed: the message a failed build leaves, or the lock when the
-            /// project refused before anything ran.
+            /// Why estimation failed: the last message it gave, such as the module lock's refusal.
             /// </summary>
             public string Failure
             {
-                get { return !bCalled ? "This module is locked." : bEndedOnMessage ? strLastMessage : "Estimation failed."; }
+                get { return strLastMessage ?? "Estimation failed."; }
             }
 
             void Show(string strMessage)
             {
-                bCalled = true;
-                bEndedOnMessage = false;
                 strLastMessage = strMessage;
                 if (handler != null && !string.IsNullOrEmpty(strMessage))
                     handler(strMessage);
@@ -262,9 +258,9 @@ namespace CBCHBWin.CBCHBCon
             public void SetMessage(string strMessage) { Show(strMessage); }
             public void SetPosition(int iPosition, string strMessage) { Show(strMessage); }
             public void IncrementPosition(string strMessage) { Show(strMessage); }
-            public void End() { bEndedOnMessage = bCalled && strLastMessage != null; }
+            public void End() { }
             public void SetDefaultMessage(string strMessage) { }
-            public void RestoreDefaultMessage() { bCalled = true; }
+            public void RestoreDefaultMessage() { }
             public void EnableVisualProgress(bool bEnable) { }
             public bool EnableCancel(bool bEnable) { return true; }
             public void SetParameters(int iMin, int iMax) { }

@@ -297,6 +297,11 @@ namespace CBCHB.Tests
 			Assert.False(Project.EstimateProject(project.GetProjectFileName(), client, null, false, null, IntPtr.Zero, new TestStatus(), request, new TestSettings()));
 			Assert.Equal("Module Locked: The client could not be validated.", request.Texts[1]);
 			Assert.False(client.Accepted);
+
+			// the silent overload gives the reason as the status message
+			TestStatus status = new TestStatus();
+			Assert.False(Project.EstimateProject(project.GetProjectFileName(), null, null, new TestSettings(), status));
+			Assert.Equal(new[] { "This module is locked." }, status.Messages);
 		}
 
 		class TestClient : IRequireUnlock

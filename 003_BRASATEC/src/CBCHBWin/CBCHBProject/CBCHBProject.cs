@@ -107,8 +107,8 @@ namespace CBCHBWin.CBCHBProject
 
         public static bool EstimateProject(string strProject, IRequireUnlock unlock, ILicense license, IApplicationSettings appsettings, IStatus status)
         {
-            // Silent overload: no graph, no parent window and no dialogs. Errors only produce a
-            // false return.
+            // Silent overload: no graph, no parent window and no dialogs. Errors produce a false
+            // return, with the reason as the status message when a status is given.
             return EstimateProject(strProject, unlock, license, true, null, IntPtr.Zero, status, null, appsettings);
         }
 
@@ -148,6 +148,8 @@ namespace CBCHBWin.CBCHBProject
                             unlock.ReturnUnlockB(false);
                             if (!bSilent && request != null)
                                 request.Request(InterfaceRequestStyle.OK, "The client could not be validated.", "Module Locked", InterfaceRequestOptions.Icon_Stop);
+                            else if (status != null)
+                                status.SetMessage("The client could not be validated.");
                             return false;
                         }
                     }
@@ -155,6 +157,8 @@ namespace CBCHBWin.CBCHBProject
                     {
                         if (!bSilent && request != null)
                             request.Request(InterfaceRequestStyle.OK, "The client rejected the connection to this module.  The client may be newer than this module.", "Module Locked", InterfaceRequestOptions.Icon_Stop);
+                        else if (status != null)
+                            status.SetMessage("The client rejected the connection to this module.  The client may be newer than this module.");
                         return false;
                     }
                 }
@@ -165,6 +169,8 @@ namespace CBCHBWin.CBCHBProject
                     unlock.ReturnUnlockA(false, null);
                     if (!bSilent && request != null)
                         request.Request(InterfaceRequestStyle.OK, "The client could not be validated.", "Module Locked", InterfaceRequestOptions.Icon_Stop);
+                    else if (status != null)
+                        status.SetMessage("The client could not be validated.");
                     return false;
                 }
             }
@@ -172,6 +178,8 @@ namespace CBCHBWin.CBCHBProject
             {
                 if (!bSilent && request != null)
                     request.Request(InterfaceRequestStyle.OK, "This module is locked.", "Module Locked", InterfaceRequestOptions.Icon_Stop);
+                else if (status != null)
+                    status.SetMessage("This module is locked.");
                 return false;
             }
 #endregion
@@ -950,7 +958,7 @@ namespace CBCHBWin.CBCHBProject
         /// <summary>
         /// Builds a new table with generic labels ("Attribute n") unless the file supplies labels.
         /// Levels are labelled "Level n" with values 1 to n. The new table replaces the old one,
-        /// including any interactions.
+        /// including any interactions, and reports its changes to the project as the old one did.
         /// </summary>
         public void BuildAttributesFromDataFile()
         {
@@ -987,6 +995,9 @@ namespace CBCHBWin.CBCHBProject
                 table.AddAttribute(a);
             }
             Parameters.AttributeTable = table;
+            table.AvailableCodingMethods = AvailableAttributeCodings;
+            table.DirtyChanged += new DirtyEventHandler(Parameter_DirtyChanged);
+            SetDirty();
         }
 
         public void BuildCovariatesFromDemographicData()
