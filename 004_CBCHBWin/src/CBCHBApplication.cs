@@ -34,15 +34,26 @@ namespace CBCHBWin
 		public static void Main(string[] args)
 		{
 			Application.EnableVisualStyles();
-			string strStartProject = args.Length > 0 ? args[0] : string.Empty;
-			Application.Run(new FormMain(
-				delegate (ref string strProject, ref ApplicationSettings settings)
-				{
-					try { settings.Load(); }
-					catch (Exception) { }
-					strProject = strStartProject;
-				},
-				delegate (ApplicationSettings settings) { settings.Save(); }));
+			strStartProject = args.Length > 0 ? args[0] : string.Empty;
+			Application.Run(new FormMain(LoadSettings, SaveSettings));
+		}
+
+		private static string strStartProject = string.Empty;
+
+		/// <summary>
+		/// The main window's load: the saved settings, or the defaults where none can be read, and
+		/// the project named on the command line.
+		/// </summary>
+		public static void LoadSettings(ref string strProject, ref ApplicationSettings settings)
+		{
+			try { settings.Load(); }
+			catch (Exception) { }
+			strProject = strStartProject;
+		}
+
+		public static void SaveSettings(ApplicationSettings settings)
+		{
+			settings.Save();
 		}
 
 		public static void ShowHelpTopic(string strTopic)

@@ -383,7 +383,7 @@ public class FormMain : System.Windows.Forms.Form
         // 
         // menuItemShowClippy
         // 
-        this.menuItemShowClippy.Enabled = false;
+        this.menuItemShowClippy.Enabled = true;
         this.menuItemShowClippy.Index = 10;
         this.menuItemShowClippy.Shortcut = System.Windows.Forms.Shortcut.CtrlShiftF12;
         this.menuItemShowClippy.Text = "Show Clippy";

@@ -50,6 +50,22 @@ namespace CBCHBWin
         [DllImport("kernel32.dll")]
         private static extern bool GlobalMemoryStatusEx(ref MEMORYSTATUSEX memoryStatus);
 
+        /// <summary>
+        /// Fills the total and available physical memory from /proc/meminfo, where
+        /// GlobalMemoryStatusEx is not to be had; the values there are in kB.
+        /// </summary>
+        private static void ReadMemoryStatus(ref MEMORYSTATUSEX memoryStatus)
+        {
+            foreach (string line in System.IO.File.ReadAllLines("/proc/meminfo"))
+            {
+                string[] parts = line.Split(new char[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                if (parts[0] == "MemTotal")
+                    memoryStatus.ullTotalPhys = UInt64.Parse(parts[1]) * 1024;
+                else if (parts[0] == "MemAvailable")
+                    memoryStatus.ullAvailPhys = UInt64.Parse(parts[1]) * 1024;
+            }
+        }
+
         #endregion
 
         #region Public Exposed Properties
@@ -293,7 +309,7 @@ namespace CBCHBWin
             // The call reads dwLength as the structure's size in bytes, so it must be set first.
             // Two 4-byte fields plus seven 8-byte fields give 4 + 4 + 7 × 8 = 64.
             mem.dwLength = 64;
-            GlobalMemoryStatusEx(ref mem);
+            ReadMemoryStatus(ref mem);
             // values in mem are in bytes, we want to display in megabytes:
             lblAvailMem.Text = String.Format("Memory: {0}MB Total, {1}MB Available",
                 mem.ullTotalPhys / (1024 * 1024), mem.ullAvailPhys / (1024 * 1024));
