@@ -236,7 +236,7 @@ namespace CBCHBWin
 						// another attribute's index, not to a level.
 						int iAtt2 = this.aiIndicesToOption[this.listBoxSelectOption.SelectedIndex];
 						
-						bDirty |= this.IProject.ConstraintInfo.AddTwoLinearsConstraint(iAtt, ConstraintComparator.LessThan, iAtt2);
+						bDirty |= this.IProject.ConstraintInfo.AddTwoLinearsConstraint(iAtt, ConstraintComparator.GreaterThan, iAtt2);
 					}
 				}
 				else if (this.listBoxSelectOption.SelectedIndex == 1)
@@ -253,7 +253,7 @@ namespace CBCHBWin
 					}
 					else
 					{
-						bDirty |= this.IProject.ConstraintInfo.AddLinearZeroConstraint(iAtt, ConstraintComparator.GreaterThan);
+						bDirty |= this.IProject.ConstraintInfo.AddLinearZeroConstraint(iAtt, ConstraintComparator.LessThan);
 					}
 				}
 				else if (this.listBoxSelectOption.SelectedIndex == 0)
@@ -271,7 +271,7 @@ namespace CBCHBWin
 					}
 					else
 					{
-						bDirty |= this.IProject.ConstraintInfo.AddLinearZeroConstraint(iAtt, ConstraintComparator.LessThan);
+						bDirty |= this.IProject.ConstraintInfo.AddLinearZeroConstraint(iAtt, ConstraintComparator.GreaterThan);
 					}
 				}
 			}

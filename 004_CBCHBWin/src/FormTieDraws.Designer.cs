@@ -348,6 +348,8 @@ namespace CBCHBWin
 				return;
 			}
 
+			// Mono does not close a disabled dialog, so it is enabled again first.
+			this.Enabled = true;
 			Close();
 
 			FormTextReport formTextReport = new FormTextReport();

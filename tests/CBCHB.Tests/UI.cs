@@ -23,6 +23,7 @@ namespace CBCHB.Tests
 		private Timer timer = new Timer { Interval = 50 };
 		private Queue<Answer> answers;
 		private HashSet<Form> seen = new HashSet<Form>();
+		private Dictionary<Form, DateTime> answered = new Dictionary<Form, DateTime>();
 		public List<string> Texts = new List<string>();
 		public List<Exception> Errors = new List<Exception>();
 
@@ -47,11 +48,18 @@ namespace CBCHB.Tests
 
 		private void Tick(object sender, EventArgs e)
 		{
-			// A dialog shown again is a new window to answer.
+			// A dialog shown again is a new window to answer; one its answer left open fails the test.
 			seen.RemoveWhere(f => f.IsDisposed || !f.Visible);
+			foreach (Form form in answered.Keys.Where(f => seen.Contains(f) && DateTime.Now - answered[f] > TimeSpan.FromSeconds(10)).ToList())
+			{
+				Errors.Add(new Exception(string.Format("The window '{0}' stayed open after its answer; the messages were: {1}", UI.TextOf(form), string.Join(" | ", Texts))));
+				answered.Remove(form);
+				form.Close();
+			}
 			foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && !seen.Contains(f)).ToList())
 			{
 				seen.Add(form);
+				answered[form] = DateTime.Now;
 				Texts.Add(UI.TextOf(form));
 				Action<Form> act = answers.Count > 0 && answers.Peek().Fits(form) ? answers.Dequeue().Act : Dismiss;
 				form.BeginInvoke((Action)(() =>
@@ -121,6 +129,15 @@ namespace CBCHB.Tests
 				foreach (Control grandchild in AllControls(child))
 					yield return grandchild;
 			}
+		}
+
+		/// <summary>
+		/// Types a path into an open or save dialog and presses its Open or Save button.
+		/// </summary>
+		public static void ChooseFile(Form dialog, string strFile, string strButton)
+		{
+			AllControls(dialog).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && !c.Text.Contains("(")).Text = strFile;
+			AllControls(dialog).OfType<Button>().First(b => b.Text.Replace("&", "") == strButton).PerformClick();
 		}
 
 		public static T Field<T>(object owner, string strName)

@@ -97,7 +97,7 @@ namespace BRASATEC.Forms.Controls
 			set
 			{
 				info = value;
-				viewVariances.PriorCovarianceMatrixInfo = new CustomPriorVariances(value);
+				viewVariances.PriorCovarianceMatrixInfo = new CustomPriorVariances(value, RefreshMeans);
 				RefreshDisplay();
 			}
 		}
@@ -111,6 +111,17 @@ namespace BRASATEC.Forms.Controls
 			ckpCustomPrior.Checked = type == AlphaMatrixTypes.CustomPrior;
 			ckpCovariates.Checked = type == AlphaMatrixTypes.Covariates;
 
+			RefreshMeans();
+			viewVariances.RefreshDisplay();
+
+			gridCovariates.Rows.Clear();
+			foreach (CovariateVariableInfo covariate in info.GetCovariates())
+				gridCovariates.Rows.Add(covariate.Include, covariate.Label, covariate.Type.ToString(), covariate.NumCategories.ToString());
+			bLoading = false;
+		}
+
+		private void RefreshMeans()
+		{
 			double[] means = info.GetCustomPriorAlphaMeans() ?? new double[0];
 			gridMeans.Columns.Clear();
 			gridMeans.Rows.Clear();
@@ -118,12 +129,6 @@ namespace BRASATEC.Forms.Controls
 				gridMeans.Columns.Add("m" + j, (j + 1).ToString());
 			if (means.Length > 0)
 				gridMeans.Rows.Add(means.Select(m => (object)m.ToString(CultureInfo.CurrentCulture)).ToArray());
-			viewVariances.RefreshDisplay();
-
-			gridCovariates.Rows.Clear();
-			foreach (CovariateVariableInfo covariate in info.GetCovariates())
-				gridCovariates.Rows.Add(covariate.Include, covariate.Label, covariate.Type.ToString(), covariate.NumCategories.ToString());
-			bLoading = false;
 		}
 
 		public void RestoreDefaults(AlphaMatrixTypes type)
@@ -189,10 +194,12 @@ namespace BRASATEC.Forms.Controls
 		private class CustomPriorVariances : IPriorCovarianceMatrixInfo
 		{
 			private IAlphaMatrixInfo info;
+			private Action meansChanged;
 
-			public CustomPriorVariances(IAlphaMatrixInfo info)
+			public CustomPriorVariances(IAlphaMatrixInfo info, Action meansChanged)
 			{
 				this.info = info;
+				this.meansChanged = meansChanged;
 			}
 
 			public int GetNumVariables() { return GetPriorCovarianceMatrix().GetLength(0); }
@@ -212,6 +219,7 @@ namespace BRASATEC.Forms.Controls
 						matrix[i, j] = i < old.GetLength(0) && j < old.GetLength(0) ? old[i, j] : 0;
 				}
 				info.SetCustomPriorAlphaMeans(means);
+				meansChanged();
 				return info.SetCustomPriorAlphaVariances(matrix);
 			}
 		}
