@@ -92,9 +92,12 @@ namespace BRASATEC.Forms.Controls
 			btClose.Left = Math.Min(Width - btClose.Width, checkBox.Right + iTitleRightPadding - btClose.Width);
 		}
 
-		protected override void OnResize(EventArgs e)
+		/// <summary>
+		/// Laid out again after every resize and scaling of the container.
+		/// </summary>
+		protected override void OnLayout(LayoutEventArgs e)
 		{
-			base.OnResize(e);
+			base.OnLayout(e);
 			LayoutHeader();
 		}
 

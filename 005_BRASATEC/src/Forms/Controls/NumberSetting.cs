@@ -103,9 +103,12 @@ namespace BRASATEC.Forms.Controls
 			textBox.Location = new Point(enumAlign == NumberFieldAlignment.Right ? iLabelWidth + 4 : 0, 0);
 		}
 
-		protected override void OnResize(EventArgs e)
+		/// <summary>
+		/// Laid out again after every resize and scaling of the container.
+		/// </summary>
+		protected override void OnLayout(LayoutEventArgs e)
 		{
-			base.OnResize(e);
+			base.OnLayout(e);
 			LayoutFields();
 		}
 	}
