@@ -84,6 +84,29 @@ namespace CBCHB.Tests
 		}
 
 		[Fact]
+		public void CreatesProjectsFromCsvFiles()
+		{
+			ICBCHBProject single = Project.CreateFromSingleCSV(TestFiles.Copy("single.csv"), null, null, new TestSettings());
+			Assert.Equal(new[] { "Color", "Weight" }, Enumerable.Range(0, 2).Select(a => single.AttributeInfo.GetAttributeLabel(a)));
+			Assert.Equal(AttributeCodingMethod.UserSpecified, single.AttributeInfo.GetAttributeCodingMethod(1));
+			Assert.Equal(2, single.TaskListInfo.GetTaskCount());
+
+			string strDesign = TestFiles.Copy("dual_design.csv", "dual_resp.csv");
+			string strResponses = Path.Combine(Path.GetDirectoryName(strDesign), "dual_resp.csv");
+			ICBCHBProject dual = Project.CreateFromDualCSV(strDesign, strResponses, ChoiceTaskNoneOption.Present, ChoiceTaskResponseType.PerTask, null, null, new TestSettings());
+			Assert.Equal(Path.ChangeExtension(strResponses, ".cbchb"), dual.GetProjectFileName());
+			Assert.Equal(new[] { 3, 3 }, Enumerable.Range(0, 2).Select(a => dual.AttributeInfo.GetAttributeLevelCount(a)));
+			Assert.Equal(ChoiceTaskNoneOption.Present, dual.DataInfo.GetNoneOption());
+			Assert.Equal("Design file: " + strDesign + "\nResponse file: " + strResponses, dual.DataInfo.GetDataFileString());
+			dual.DataInfo.OpenDataFile();
+			CBCRespondent resp;
+			Assert.True(dual.DataInfo.ReadNextRespondent(out resp));
+			Assert.Equal("11", resp.RespondentID);
+			dual.DataInfo.CloseDataFile();
+			Assert.DoesNotContain(dual.QueryErrors(), e => e.Type == ErrorQueryType.Error);
+		}
+
+		[Fact]
 		public void SavesAndOpensAProject()
 		{
 			string strCho = TestFiles.Copy("study.cho", "study_demo.csv");
