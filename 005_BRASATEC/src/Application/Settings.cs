@@ -30,11 +30,6 @@ namespace BRASATEC.Application
 		{
 			get { return Value.CompareTo(Min) >= 0 && Value.CompareTo(Max) <= 0; }
 		}
-
-		public override string ToString()
-		{
-			return Value.ToString();
-		}
 	}
 
 	public class IntegerSetting : Setting<int>
