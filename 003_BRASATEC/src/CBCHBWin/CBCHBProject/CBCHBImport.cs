@@ -20,12 +20,7 @@ namespace CBCHBWin.CBCHBProject
             parameters.CBCData.SetFileType(type);
             parameters.CBCData.SetDataFile(strDataFile);
             parameters.CBCData.TaskInfoList = tasks;
-            for (int i = 0; i < aiLevels.Length; i++)
-            {
-                parameters.AttributeTable.AddAttribute(astrLabels != null ? astrLabels[i] : string.Format("Attribute {0}", i + 1), codings[i], AttributeRankOrder.None);
-                for (int j = 0; j < aiLevels[i]; j++)
-                    parameters.AttributeTable.AddAttributeLevel(i, string.Format("Level {0}", j + 1), j + 1);
-            }
+            parameters.AttributeTable = CBCHBProject.NewAttributeTable(aiLevels, codings, astrLabels);
             return parameters;
         }
 

@@ -981,6 +981,19 @@ namespace CBCHBWin.CBCHBProject
                     break;
             }
 
+            AttributeTable table = NewAttributeTable(iLevels, codings, labels);
+            Parameters.AttributeTable = table;
+            table.AvailableCodingMethods = AvailableAttributeCodings;
+            table.DirtyChanged += new DirtyEventHandler(Parameter_DirtyChanged);
+            SetDirty();
+        }
+
+        /// <summary>
+        /// The attribute table the data file describes: an attribute a level count, labelled from
+        /// the file or "Attribute n", with levels "Level n" of values 1 to n.
+        /// </summary>
+        internal static AttributeTable NewAttributeTable(int[] iLevels, AttributeCodingMethod[] codings, string[] labels)
+        {
             AttributeTable table = new AttributeTable();
             for (int i = 0; i < iLevels.Length; ++i)
             {
@@ -994,10 +1007,7 @@ namespace CBCHBWin.CBCHBProject
 
                 table.AddAttribute(a);
             }
-            Parameters.AttributeTable = table;
-            table.AvailableCodingMethods = AvailableAttributeCodings;
-            table.DirtyChanged += new DirtyEventHandler(Parameter_DirtyChanged);
-            SetDirty();
+            return table;
         }
 
         public void BuildCovariatesFromDemographicData()
