@@ -52,11 +52,13 @@ namespace CBCHBWin
 		private void btConvert_Click(object sender, EventArgs e)
 		{
 			string strChs = Path.ChangeExtension(textBoxCho.Text, LegacyChoiceFileWriter.ChsFileExtension);
+			// Written aside first, so a refused conversion leaves no file and keeps one already there.
+			string strTemp = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + LegacyChoiceFileWriter.ChsFileExtension);
 			try
 			{
 				int iRespondents = 0;
 				using (LegacyChoiceFileReader reader = LegacyChoiceFileReader.OpenFile(textBoxCho.Text))
-				using (LegacyChoiceFileWriter writer = LegacyChoiceFileWriter.Create(strChs))
+				using (LegacyChoiceFileWriter writer = LegacyChoiceFileWriter.Create(strTemp))
 				{
 					CBCRespondent resp;
 					while (reader.ReadNextRespondent(out resp))
@@ -65,11 +67,16 @@ namespace CBCHBWin
 						iRespondents++;
 					}
 				}
+				File.Copy(strTemp, strChs, true);
 				MessageBox.Show(this, string.Format("The file '{0}' was written with {1} respondent(s).", strChs, iRespondents), Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
 			}
 			catch (Exception ex)
 			{
 				MessageBox.Show(this, string.Format("The file could not be converted.  {0}", ex.Message), Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+			}
+			finally
+			{
+				File.Delete(strTemp);
 			}
 		}
 	}

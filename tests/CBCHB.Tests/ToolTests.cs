@@ -75,6 +75,8 @@ namespace CBCHB.Tests
 		{
 			string strCho = TestFiles.Copy("study.cho", "dualnone.cho");
 			string strDual = Path.Combine(Path.GetDirectoryName(strCho), "dualnone.cho");
+			// a refused conversion keeps the .chs file already there
+			File.WriteAllText(Path.ChangeExtension(strDual, ".chs"), "kept");
 			FormMain form;
 			using (new ModalAnswers())
 				form = MainWindowTests.Start(new ApplicationSettings());
@@ -85,6 +87,7 @@ namespace CBCHB.Tests
 				Assert.Contains(modal.Texts, t => t.EndsWith("study.chs' was written with 3 respondent(s)."));
 				Assert.Contains("The file could not be converted.  A .chs file is not compatible with dual-response none.", modal.Texts);
 			}
+			Assert.Equal("kept", File.ReadAllText(Path.ChangeExtension(strDual, ".chs")));
 			form.Close();
 
 			// each chosen concept holds its task's whole amount
