@@ -1118,7 +1118,8 @@ namespace CBCHBWin
 			// 
 			// FormProject
 			// 
-			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
+			this.AutoScaleDimensions = new System.Drawing.SizeF(5F, 13F);
+			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			this.ClientSize = new System.Drawing.Size(744, 497);
 			this.Controls.Add(this.statusProject);
 			this.Controls.Add(this.tabcontrolProject);
