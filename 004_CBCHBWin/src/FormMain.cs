@@ -567,22 +567,22 @@ public class FormMain : System.Windows.Forms.Form
 
 	private void menuItemFileMRU1_Click(object sender, System.EventArgs e)
 	{
-		MRUClicked(menuItemFileMRU1.Text.Trim());
+		MRUClicked(((MenuItem)sender).Text.Trim());
 	}
 
 	private void menuItemFileMRU2_Click(object sender, System.EventArgs e)
 	{
-		MRUClicked(menuItemFileMRU2.Text.Trim());
+		MRUClicked(((MenuItem)sender).Text.Trim());
 	}
 
 	private void menuItemFileMRU3_Click(object sender, System.EventArgs e)
 	{
-		MRUClicked(menuItemFileMRU3.Text.Trim());
+		MRUClicked(((MenuItem)sender).Text.Trim());
 	}
 
 	private void menuItemFileMRU4_Click(object sender, System.EventArgs e)
 	{
-		MRUClicked(menuItemFileMRU4.Text.Trim());
+		MRUClicked(((MenuItem)sender).Text.Trim());
 	}
 
 	private void menuItemFileOpen_Click(object sender, System.EventArgs e)
@@ -970,6 +970,7 @@ public class FormMain : System.Windows.Forms.Form
 		menuItemFileMRU4.Visible = (menuItemFileMRU4.Text.Length > 0);
 		// The separator above the recent list shows only while at least one entry is visible.
 		menuItemFileSep98.Visible = (menuItemFileMRU1.Visible || menuItemFileMRU2.Visible || menuItemFileMRU3.Visible || menuItemFileMRU4.Visible);
+		UpdateMergedMenus();
 	}
 
 	/// <summary>
@@ -1003,6 +1004,7 @@ public class FormMain : System.Windows.Forms.Form
 		menuItemFileMRU4.Text = strMRU[3] == null ? string.Empty : strMRU[3].Trim();
 		menuItemFileMRU4.Visible = (menuItemFileMRU4.Text.Length > 0);
 		menuItemFileSep98.Visible = (menuItemFileMRU1.Visible || menuItemFileMRU2.Visible || menuItemFileMRU3.Visible || menuItemFileMRU4.Visible);
+		UpdateMergedMenus();
 	}
     #endregion
 
@@ -1013,6 +1015,37 @@ public class FormMain : System.Windows.Forms.Form
     public System.Drawing.Font GetDataEditorFont()
     {
         return oAppSettings.DataEditorFont;
+    }
+
+    /// <summary>
+    /// Mono copies this window's menu and a child window's into the menu bar it shows for that
+    /// child once, and the copies do not follow later changes to either. Merging again brings them
+    /// up to date.
+    /// </summary>
+    public void UpdateMergedMenus()
+    {
+        System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+        foreach (Form frmChild in this.MdiChildren)
+        {
+            if (frmChild.Menu == null)
+                continue;
+            MergeAgain(frmChild.MergedMenu, frmChild, 0);
+            // A maximized child's menu bar is another copy, after the window's icon, that no public
+            // member reaches.
+            object oManager = typeof(Form).GetProperty("WindowManager", flags)?.GetValue(frmChild);
+            System.Reflection.FieldInfo fiMaximized = oManager?.GetType().GetField("maximized_menu", flags);
+            MergeAgain(fiMaximized?.GetValue(oManager) as MainMenu, frmChild, 1);
+        }
+    }
+
+    private void MergeAgain(MainMenu menuShown, Form frmChild, int nKept)
+    {
+        if (menuShown == null || menuShown == frmChild.Menu || menuShown == this.Menu)
+            return;
+        while (menuShown.MenuItems.Count > nKept)
+            menuShown.MenuItems.RemoveAt(nKept);
+        menuShown.MergeMenu(this.Menu);
+        menuShown.MergeMenu(frmChild.Menu);
     }
     #endregion
 }

@@ -1494,7 +1494,11 @@ namespace CBCHBWin
 
 					// toggle estimation
 					btEstimate.Enabled = !bIsAnyErrors;
-					menuItemAnalysisEstimate.Enabled = !bIsAnyErrors;
+					if (menuItemAnalysisEstimate.Enabled == bIsAnyErrors)
+					{
+						menuItemAnalysisEstimate.Enabled = !bIsAnyErrors;
+						((FormMain)MdiParent).UpdateMergedMenus();
+					}
 				}
 
 				// record

@@ -68,6 +68,28 @@ namespace CBCHB.Tests
 			}
 		}
 
+		[Fact]
+		public void AProjectWindowsMenuBarShowsAndOpensTheCurrentRecentList()
+		{
+			string strFirst = SavedProject(), strSecond = SavedProject("second");
+			FormMain form;
+			using (new ModalAnswers())
+				form = Start(new ApplicationSettings { MostRecentlyUsed = new[] { strSecond, "", "", "" } }, strFirst);
+			FormProject first = (FormProject)Assert.Single(form.MdiChildren);
+			Func<Form, MenuItem[]> recent = f => f.MergedMenu.MenuItems[0].MenuItems.Cast<MenuItem>().Where(m => m.Text.EndsWith(".cbchb")).ToArray();
+			Assert.Equal(new[] { strFirst, strSecond }, recent(first).Select(m => m.Text));
+
+			// the entry picked there opens the project it names, and each window's list follows
+			using (new ModalAnswers())
+				recent(first)[1].PerformClick();
+			FormProject second = form.MdiChildren.Cast<FormProject>().Single(p => p != first);
+			Assert.Equal(strSecond, second.ProjectFileName);
+			Assert.Equal(new[] { strSecond, strFirst }, recent(first).Select(m => m.Text));
+			Assert.Equal(new[] { strSecond, strFirst }, recent(second).Select(m => m.Text));
+			using (new ModalAnswers())
+				form.Close();
+		}
+
 		static ModalAnswers.Answer OpenFile(string strRadio, string strTextBox, string strFile)
 		{
 			return ModalAnswers.For<FormOpenProject>(f =>

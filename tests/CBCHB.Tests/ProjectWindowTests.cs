@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -54,6 +55,27 @@ namespace CBCHB.Tests
 			return UI.Field<ListView>(form, "listViewCheckList").Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
 		}
 
+		/// <summary>
+		/// Analysis > Estimate in the menu bar the main window shows for the project window.
+		/// </summary>
+		MenuItem EstimateInMenuBar()
+		{
+			MenuItem analysis = form.MergedMenu.MenuItems.Cast<MenuItem>().Single(m => m.Text == "&Analysis");
+			return analysis.MenuItems.Cast<MenuItem>().Single(m => m.Text == "&Estimate");
+		}
+
+		[Fact]
+		public void ButtonsLieInsideTheirPages()
+		{
+			foreach (string strButton in new[] { "btEstimate", "btBrowseDataFile" })
+			{
+				Control button = Ctrl<Button>(form, strButton), page = button.Parent.Parent;
+				Rectangle bounds = button.Bounds;
+				bounds.Offset(button.Parent.Location);
+				Assert.True(page.ClientRectangle.Contains(bounds), strButton + " at " + bounds + " in " + page.ClientRectangle);
+			}
+		}
+
 		static T Ctrl<T>(object owner, string strName) where T : Control
 		{
 			return UI.Field<T>(owner, strName);
@@ -66,6 +88,7 @@ namespace CBCHB.Tests
 			Assert.False(project.GetDirtyStatus());
 			Assert.Equal(new[] { "No errors or warnings were found." }, Checklist());
 			Assert.True(Ctrl<Button>(form, "btEstimate").Enabled);
+			Assert.True(EstimateInMenuBar().Enabled);
 
 			Ctrl<RichTextBox>(form, "richTextBoxNotes").Text = "Wave 2, holdouts last";
 			Assert.True(TitleShowsChanged());
@@ -75,9 +98,11 @@ namespace CBCHB.Tests
 			Ctrl<TextBox>(form, "textBoxDataFile").Text = Path.Combine(strFolder, "missing.cho");
 			Assert.Contains(Checklist(), t => t.StartsWith("Error: The data file"));
 			Assert.False(Ctrl<Button>(form, "btEstimate").Enabled);
+			Assert.False(EstimateInMenuBar().Enabled);
 			Ctrl<TextBox>(form, "textBoxDataFile").Text = Path.Combine(strFolder, "study.cho");
 			Checklist();
 			Assert.True(Ctrl<Button>(form, "btEstimate").Enabled);
+			Assert.True(EstimateInMenuBar().Enabled);
 
 			UI.Click(form, "menuItemFileSave");
 			Assert.False(TitleShowsChanged());
