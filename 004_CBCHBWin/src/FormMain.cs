@@ -1040,7 +1040,7 @@ public class FormMain : System.Windows.Forms.Form
 
     private void MergeAgain(MainMenu menuShown, Form frmChild, int nKept)
     {
-        if (menuShown == null || menuShown == frmChild.Menu || menuShown == this.Menu)
+        if (menuShown == null)
             return;
         while (menuShown.MenuItems.Count > nKept)
             menuShown.MenuItems.RemoveAt(nKept);
