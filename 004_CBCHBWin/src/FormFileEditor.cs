@@ -249,10 +249,17 @@ namespace CBCHBWin
 			}
 
 			this.Text = strText;
-			this.menuItemEditRedo.Enabled = this.richTextBoxDataFile.CanRedo;
-			this.menuItemEditUndo.Enabled = this.richTextBoxDataFile.CanUndo;
-			this.menuItemEditPaste.Enabled = 
-				this.richTextBoxDataFile.CanPaste(DataFormats.GetFormat(DataFormats.OemText));
+			bool bCanPaste = this.richTextBoxDataFile.CanPaste(DataFormats.GetFormat(DataFormats.Text));
+			// The menu bar shows merged copies of these items, so they are merged again on a change.
+			if (this.menuItemEditRedo.Enabled != this.richTextBoxDataFile.CanRedo
+				|| this.menuItemEditUndo.Enabled != this.richTextBoxDataFile.CanUndo
+				|| this.menuItemEditPaste.Enabled != bCanPaste)
+			{
+				this.menuItemEditRedo.Enabled = this.richTextBoxDataFile.CanRedo;
+				this.menuItemEditUndo.Enabled = this.richTextBoxDataFile.CanUndo;
+				this.menuItemEditPaste.Enabled = bCanPaste;
+				((FormMain)MdiParent).UpdateMergedMenus();
+			}
 		}
 
 		private void menuItemFileSave_Click(object sender, System.EventArgs e)
@@ -292,7 +299,7 @@ namespace CBCHBWin
 
 		private void menuItemEditPaste_Click(object sender, System.EventArgs e)
 		{
-			this.richTextBoxDataFile.Paste(DataFormats.GetFormat(DataFormats.OemText));
+			this.richTextBoxDataFile.Paste(DataFormats.GetFormat(DataFormats.Text));
 		}
 
 		private void FormFileEditor_KeyUp(object sender, System.Windows.Forms.KeyEventArgs e)

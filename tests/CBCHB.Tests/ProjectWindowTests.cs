@@ -127,6 +127,19 @@ namespace CBCHB.Tests
 			FormFileEditor editor = main.MdiChildren.OfType<FormFileEditor>().Single();
 			RichTextBox text = UI.Field<RichTextBox>(editor, "richTextBoxDataFile");
 			Assert.StartsWith("1001 2 3 4 1", text.Text);
+			Func<bool> undoInMenuBar = () =>
+			{
+				UI.Handle(editor, "timerUpdate_Tick");
+				MenuItem edit = editor.MergedMenu.MenuItems.Cast<MenuItem>().Single(m => m.Text == "&Edit");
+				return edit.MenuItems.Cast<MenuItem>().Single(m => m.Text == "&Undo").Enabled;
+			};
+			Assert.False(undoInMenuBar());
+			text.Select(0, 4);
+			UI.Click(editor, "menuItemEditCopy");
+			text.Select(text.TextLength, 0);
+			UI.Click(editor, "menuItemEditPaste");
+			Assert.EndsWith("1001", text.Text);
+			Assert.True(undoInMenuBar());
 			text.Text = text.Text.Replace("1001 2 3 4 1", "1011 2 3 4 1");
 			using (ModalAnswers modal = new ModalAnswers(ModalAnswers.Message(DialogResult.Yes)))
 			{
@@ -134,6 +147,7 @@ namespace CBCHB.Tests
 				Assert.Contains("has changed.  Would you like to save your changes?", modal.Texts.Single());
 			}
 			Assert.StartsWith("1011 2 3 4 1", File.ReadAllText(strCopy));
+			Assert.EndsWith("1001", File.ReadAllText(strCopy));
 		}
 
 		[Fact]
