@@ -77,7 +77,7 @@ namespace BRASATEC.Data.CBC
 
 		public void Close()
 		{
-			this.filResponses.Close();
+			if (this.filResponses != null) this.filResponses.Close();
 			this.filResponses = null;
 		}
 		public void SeekToBegin()

@@ -199,6 +199,8 @@ namespace CBCHB.Tests
 
 			Assert.Equal(new double[] { 60, 30, 10 }, resps[0].Tasks[0].Responses);
 			Assert.Equal(new double[] { 0, 50, 50 }, resps[0].Tasks[1].Responses);
+			// Dispose after Close
+			file.Dispose();
 		}
 
 		[Fact]
