@@ -118,6 +118,7 @@ namespace CBCHBWin.CBCHBCon
                         WriteLine();
                         WriteLine("For more information about interpreter commands, please see Appendix N");
                         WriteLine("in the documentation.");
+                        if (writer != null) { writer.Close(); }
                         return;
                     }
                     else if (str.StartsWith("/in:", true, null))
@@ -1137,7 +1138,8 @@ namespace CBCHBWin.CBCHBCon
             }
             else
             {
-                str = Console.ReadLine();
+                // The end of redirected input ends the session as exit does.
+                str = Console.ReadLine() ?? "exit";
             }
 
             // set to file

@@ -33,10 +33,12 @@ namespace CBCHB.Tests
 			{
 				process.StandardInput.Write(strInput);
 				process.StandardInput.Close();
-				string strOutput = process.StandardOutput.ReadToEndAsync().Result;
-				if (!process.WaitForExit(60000))
+				var output = process.StandardOutput.ReadToEndAsync();
+				bool bExited = process.WaitForExit(60000);
+				if (!bExited)
 					process.Kill();
-				return strOutput;
+				Assert.True(bExited, "The interpreter did not end.");
+				return output.Result;
 			}
 		}
 
@@ -58,6 +60,9 @@ namespace CBCHB.Tests
 			strOutput = Run(strFolder, "\nexit\n", "/estimate:p.cbchb");
 			Assert.Contains("estimateproject \"p.cbchb\"", strOutput);
 			Assert.Contains("Error: This module is locked.", strOutput);
+
+			// input that ends without exit ends the session
+			Assert.DoesNotContain("Unknown command", Run(strFolder, "createproject study.cho\n"));
 		}
 
 		[Fact]
