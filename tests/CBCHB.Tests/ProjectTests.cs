@@ -175,6 +175,16 @@ namespace CBCHB.Tests
 			// the next save writes the current format
 			project.Save();
 			Assert.Contains("<CBCHBProjectParams_v5_0_0", File.ReadAllText(project.GetProjectFileName()));
+
+			// a v4 project saved without interactions, constraints or filters
+			string strBare = project.GetProjectFileName() + ".bare.cbchb";
+			File.WriteAllText(strBare, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(TestFiles.Data("v4project.cbchb")),
+				"<(Interactions|Constraints|Filters)>.*?</\\1>", "", System.Text.RegularExpressions.RegexOptions.Singleline));
+			Assert.Equal(0, Project.OpenProject(strBare, null, new TestSettings()).ConstraintInfo.GetConstraintCount());
+
+			// a root element of no known version opens nothing
+			File.WriteAllText(strBare, "<?xml version=\"1.0\"?><CBCHBProjectParams_v9_0_0 />");
+			Assert.Null(Project.OpenProject(strBare, null, new TestSettings()));
 		}
 
 		[Fact]
@@ -270,6 +280,14 @@ namespace CBCHB.Tests
 			ICBCHBProject project = CreateFromCho(strCho);
 			Assert.DoesNotContain(project.QueryErrors(), e => e.Type == ErrorQueryType.Error);
 			Assert.Contains(project.QueryErrors(), e => e.Type == ErrorQueryType.Information && e.Text.Contains("has not been saved"));
+
+			// the None parameter counts only when it is estimated: 5 coded parameters, and None
+			project.SetUsePriorCovarianceMatrix(true);
+			project.PriorCovarianceMatrixInfo.SetNumVariables(5);
+			Assert.Contains(project.QueryErrors(), e => e.Text.Contains("prior covariance matrix (5) does not match the number of parameters to be estimated (6)"));
+			project.SetEstimateNone(false);
+			Assert.DoesNotContain(project.QueryErrors(), e => e.Text.Contains("prior covariance matrix"));
+			project.SetUsePriorCovarianceMatrix(false);
 
 			File.Delete(strCho);
 			project.AttributeInfo.SetAttributeCodingMethod(1, AttributeCodingMethod.Linear);

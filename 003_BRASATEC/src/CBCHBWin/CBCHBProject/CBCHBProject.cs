@@ -660,6 +660,9 @@ namespace CBCHBWin.CBCHBProject
                                 {
                                     status.End();
                                     status.RestoreDefaultMessage();
+                                    datainfo.CloseDataFile();
+                                    try { File.Delete(strTempFile); }
+                                    catch { }
                                     return false;
                                 }
                             }
@@ -693,8 +696,8 @@ namespace CBCHBWin.CBCHBProject
                 }
                 strReport.Append(strMessage);
 
-                // The data file is closed before the report. Cancel and exceptions leave the loop
-                // before this line.
+                // The data file is closed before the report. Cancel closes it itself, and
+                // exceptions leave the loop before this line.
                 datainfo.CloseDataFile();
 #endregion
 
@@ -760,9 +763,10 @@ namespace CBCHBWin.CBCHBProject
                     else if (buildstatus == CoCBCBuildLib.ENUM_RESULT_STATUS.ABORT)
                         options = InterfaceRequestOptions.Icon_Stop;
 
-                    // Cancel in the report dialog ends the run before estimation and deletes the
-                    // engine input.
-                    if (request.Request(InterfaceRequestStyle.Decision, strReport.ToString(), "Build Report", options) == DialogResult.Cancel)
+                    // Cancel in the report dialog, or a build that aborted (its report has OK
+                    // only), ends the run before estimation and deletes the engine input.
+                    if (request.Request(InterfaceRequestStyle.Decision, strReport.ToString(), "Build Report", options) == DialogResult.Cancel
+                        || buildstatus == CoCBCBuildLib.ENUM_RESULT_STATUS.ABORT)
                     {
                         if (status != null)
                             status.RestoreDefaultMessage();
@@ -913,8 +917,9 @@ namespace CBCHBWin.CBCHBProject
                 // not find the root element.
                 XmlSerializer serializer = new XmlSerializer(typeof(CBCHBProjectParams_v5_0_0), "CBCHBProject");
                 XmlTextReader reader = new XmlTextReader(GetProjectFileName());
-                CBCHBProjectParams_v5_0_0 params_v5 = serializer.Deserialize(reader) as CBCHBProjectParams_v5_0_0;
-                reader.Close();
+                CBCHBProjectParams_v5_0_0 params_v5;
+                try { params_v5 = serializer.Deserialize(reader) as CBCHBProjectParams_v5_0_0; }
+                finally { reader.Close(); }
 
                 Parameters = new CBCHBProjectParams_v5_0_0();
                 // Values are copied into a fresh parameters object rather than using the
@@ -932,8 +937,9 @@ namespace CBCHBWin.CBCHBProject
 
                 XmlSerializer serializer = new XmlSerializer(typeof(CBCHBProjectParams_v4_0_0), "CBCHBProject");
                 XmlTextReader reader = new XmlTextReader(GetProjectFileName());
-                CBCHBProjectParams_v4_0_0 params_v4 = serializer.Deserialize(reader) as CBCHBProjectParams_v4_0_0;
-                reader.Close();
+                CBCHBProjectParams_v4_0_0 params_v4;
+                try { params_v4 = serializer.Deserialize(reader) as CBCHBProjectParams_v4_0_0; }
+                finally { reader.Close(); }
 
                 Parameters = new CBCHBProjectParams_v5_0_0();
                 Parameters.CopyValues((CBCHBProjectParams_v5_0_0)params_v4);
@@ -942,7 +948,8 @@ namespace CBCHBWin.CBCHBProject
                 // format.
                 SetDirty();
             }
-            return true;
+            // A root element of neither version leaves no parameters, and the load fails.
+            return Parameters != null;
         }
 
 
@@ -1550,9 +1557,9 @@ namespace CBCHBWin.CBCHBProject
             }
 
             int iNumParameters = Parameters.AttributeTable.GetCodedParameterCount(Parameters.VariableCoding, false, false);
-            // The None option counts toward the parameter total whenever the data have one,
-            // whether or not it is estimated.
-            if (Parameters.CBCData.GetNoneOption() != ChoiceTaskNoneOption.NotPresent)
+            // The None option counts toward the parameter total when the data have one and it is
+            // estimated, as in the build.
+            if (Parameters.EstimateNoneIfPresent && Parameters.CBCData.GetNoneOption() != ChoiceTaskNoneOption.NotPresent)
                 ++iNumParameters;
             if (iNumParameters > 1000)
             { errors.Add("Error: The number of parameters to estimate is more than your license allows."); }
@@ -1669,7 +1676,7 @@ namespace CBCHBWin.CBCHBProject
                     Parameters.PriorVariance.Value, Parameters.PriorVariance.Min, Parameters.PriorVariance.Max);
 
             // An enabled prior matrix must be square with one row per estimated parameter, None
-            // included.
+            // included when it is estimated.
             if (Parameters.PriorCovarianceMatrix.Enabled && iNumParameters != Parameters.PriorCovarianceMatrix.NumVariables)
                 errors.Add("Error: The number of variables in the prior covariance matrix ({0}) does not match the number of parameters to be estimated ({1}).",
                     Parameters.PriorCovarianceMatrix.NumVariables, iNumParameters);

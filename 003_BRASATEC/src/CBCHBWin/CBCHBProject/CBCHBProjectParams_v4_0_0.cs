@@ -201,9 +201,9 @@ namespace CBCHBWin.CBCHBProject
 
     /// <summary>
     /// Converts a legacy v4 project into v5 settings. The target data file type is always set to
-    /// Legacy here, as v4 projects read .cho and .chs files. Collections are walked without null checks, so null arrays for attributes,
-    /// levels, interactions, tasks, constraints or filters throw NullReferenceException and stop
-    /// the conversion.
+    /// Legacy here, as v4 projects read .cho and .chs files. A project saved without
+    /// interactions, constraints or filters has no array for them, which converts as none; null
+    /// arrays for attributes, levels or tasks throw NullReferenceException and stop the conversion.
     /// </summary>
     public static implicit operator CBCHBProjectParams_v5_0_0(CBCHBProjectParams_v4_0_0 oV4)
     {
@@ -276,7 +276,7 @@ namespace CBCHBWin.CBCHBProject
       // Interaction attribute numbers are copied as they are, while constraint attribute numbers
       // further down are reduced by one. Keep these two conventions apart when changing either.
       foreach (AttributeInteraction oInteraction in
-        oV4.AttributeTable.Interactions)
+        oV4.AttributeTable.Interactions ?? new AttributeInteraction[0])
       {
         oV5.AttributeTable.AddInteraction(
             oInteraction.Attribute1,
@@ -325,7 +325,7 @@ namespace CBCHBWin.CBCHBProject
       // Dispatch uses CType, which each subclass constructor sets. A constraint whose type does
       // not match its class makes the as cast return null and fails on the next access.
       foreach (Constraint oC in
-        oV4.ConstraintList.Constraints)
+        oV4.ConstraintList.Constraints ?? new Constraint[0])
       {
         switch (oC.CType)
         {
@@ -399,7 +399,7 @@ namespace CBCHBWin.CBCHBProject
       oV5.RespondentFilterList.Enabled  =
         oV4.RespondentFilterList.Enabled;
       foreach (RespondentFilter oRF in
-        oV4.RespondentFilterList.Filters)
+        oV4.RespondentFilterList.Filters ?? new RespondentFilter[0])
       {
         // Equal is the fallback for an unknown comparator.
         BRASATEC.Data.RespondentFilterComparator oRFComp =

@@ -806,9 +806,9 @@ namespace BRASATEC.Analysis.CBC.HB
                                 int iLevel2 = 0;
                                 Parameters.ConstraintList.GetLevelConstraint(i, ref iAttribute, ref iLevel1, ref iLevel2);
 
-                                if ( iAttribute < 0 || iAttribute > Parameters.AttributeTable.AttributeCount )
+                                if ( iAttribute < 0 || iAttribute >= Parameters.AttributeTable.AttributeCount )
                                     querylist.Add(ErrorQueryType.Warning, "Warning: Ignoring constraint #{0} because the attribute does not exist.", i + 1);
-                                else if ( iLevel1 < 0 || iLevel1 > Parameters.AttributeTable[iAttribute].LevelCount || iLevel2 < 0 || iLevel2 > Parameters.AttributeTable[iAttribute].LevelCount )
+                                else if ( iLevel1 < 0 || iLevel1 >= Parameters.AttributeTable[iAttribute].LevelCount || iLevel2 < 0 || iLevel2 >= Parameters.AttributeTable[iAttribute].LevelCount )
                                     querylist.Add(ErrorQueryType.Warning, "Warning: Ignoring constraint #{0} because one of the levels does not exist.", i + 1);
                                 else if ( Parameters.AttributeTable[iAttribute].CodingMethod == AttributeCodingMethod.Excluded )
                                     querylist.Add(ErrorQueryType.Warning, "Warning: Ignoring constraint #{0} because the attribute is excluded.", i + 1);
@@ -821,7 +821,7 @@ namespace BRASATEC.Analysis.CBC.HB
                                 ConstraintComparator enumLinearComparator = ConstraintComparator.GreaterThan;
                                 Parameters.ConstraintList.GetLinearZeroConstraint(i, ref iLinearAttribute, ref enumLinearComparator);
 
-                                if ( iLinearAttribute < 0 || iLinearAttribute > Parameters.AttributeTable.AttributeCount )
+                                if ( iLinearAttribute < 0 || iLinearAttribute >= Parameters.AttributeTable.AttributeCount )
                                     querylist.Add(ErrorQueryType.Warning, "Warning: Ignoring constraint #{0} because the attribute does not exist.", i + 1);
                                 else if ( Parameters.AttributeTable[iLinearAttribute].CodingMethod == AttributeCodingMethod.Excluded )
                                     querylist.Add(ErrorQueryType.Warning, "Warning: Ignoring constraint #{0} because the attribute is excluded.", i + 1);
@@ -835,7 +835,7 @@ namespace BRASATEC.Analysis.CBC.HB
                                 ConstraintComparator enumTwoLinearsComparator = ConstraintComparator.GreaterThan;
                                 Parameters.ConstraintList.GetTwoLinearsConstraint(i, ref iTwoLinearsAttribute1, ref enumTwoLinearsComparator, ref iTwoLinearsAttribute2);
 
-                                if ( iTwoLinearsAttribute1 < 0 || iTwoLinearsAttribute1 > Parameters.AttributeTable.AttributeCount || iTwoLinearsAttribute2 < 0 || iTwoLinearsAttribute2 > Parameters.AttributeTable.AttributeCount )
+                                if ( iTwoLinearsAttribute1 < 0 || iTwoLinearsAttribute1 >= Parameters.AttributeTable.AttributeCount || iTwoLinearsAttribute2 < 0 || iTwoLinearsAttribute2 >= Parameters.AttributeTable.AttributeCount )
                                     querylist.Add(ErrorQueryType.Warning, "Warning: Ignoring constraint #{0} because one of the attributes does not exist.", i + 1);
                                 else if ( Parameters.AttributeTable[iTwoLinearsAttribute1].CodingMethod == AttributeCodingMethod.Excluded )
                                     querylist.Add(ErrorQueryType.Warning, "Warning: Ignoring constraint #{0} because one of the attributes is excluded.", i + 1);
@@ -1058,7 +1058,7 @@ namespace BRASATEC.Analysis.CBC.HB
 
                 // Respondent build options
                 BuildRespondentOptions enumRespondentOption = BuildRespondentOptions.None;
-                if (!project.EstimateNone)
+                if (project.EstimateNone)
                     enumRespondentOption |= BuildRespondentOptions.UseNoneParameter;
                 if (project.DataInfo.GetResponseType() == ChoiceTaskResponseType.BestWorstResponse)
                 {
@@ -1297,13 +1297,17 @@ namespace BRASATEC.Analysis.CBC.HB
                         else
                             sbSummary.AppendLine("**Respondent '{0}' was excluded by the respondent filters.", respondent.ID);
 
-                        // Cancel is checked after each respondent; returning here leaves through
-                        // the finally that disposes the builder, but the temp file stays on disk.
+                        // Cancel is checked after each respondent; the builder is disposed here, so
+                        // that the temp file it writes can be deleted.
                         if (status != null && status.CheckForCancel() )
                         {
                             status.End();
                             status.RestoreDefaultMessage();
                             cbcdata.CloseDataFile();
+                            builder.Dispose();
+                            builder = null;
+                            try { File.Delete(strTempFile); }
+                            catch { }
                             return false;
                         }
                     }
@@ -1393,9 +1397,10 @@ namespace BRASATEC.Analysis.CBC.HB
                         else if (result == CBCBuildFileWriter.BuildResult.Fail) 
                             enumIcon = MessageBoxIcon.Error;
 
-                        // The summary dialog is shown with YesNo buttons, but only a Cancel result
-                        // aborts here.
-                        if (request.Request("build", sbSummary, MessageBoxButtons.YesNo, enumIcon ) == DialogResult.Cancel)
+                        // The summary dialog is shown with YesNo buttons, so it never answers
+                        // Cancel; a failed build aborts here as in silent mode.
+                        if (request.Request("build", sbSummary, MessageBoxButtons.YesNo, enumIcon ) == DialogResult.Cancel
+                            || result == CBCBuildFileWriter.BuildResult.Fail)
                         {
                             if (status != null)
                                 status.RestoreDefaultMessage();

@@ -100,7 +100,7 @@ namespace BRASATEC.Analysis.CBC.HB {
             }
             // Interaction attribute numbers are passed as stored, with no one-based shift, unlike
             // the constraint indices below.
-            foreach (CBCHBProjectParams_v4_0_0.AttributeInteraction oInt in oV4.AttributeTable.Interactions) {
+            foreach (CBCHBProjectParams_v4_0_0.AttributeInteraction oInt in oV4.AttributeTable.Interactions ?? new CBCHBProjectParams_v4_0_0.AttributeInteraction[0]) {
                 ((BRASATEC.Data.Conjoint.IAttributeInfo)oV5.AttributeTable).AddInteraction(oInt.Attribute1, oInt.Attribute2);
             }
 
@@ -136,7 +136,7 @@ namespace BRASATEC.Analysis.CBC.HB {
             oV5.ConstraintList.Enabled = oV4.ConstraintList.Enabled;
             // The cast is unchecked, so the constraint's CType alone decides which subclass fields
             // are read; a CType outside the three cases adds nothing.
-            foreach (CBCHBProjectParams_v4_0_0.Constraint oConstraint in oV4.ConstraintList.Constraints) {
+            foreach (CBCHBProjectParams_v4_0_0.Constraint oConstraint in oV4.ConstraintList.Constraints ?? new CBCHBProjectParams_v4_0_0.Constraint[0]) {
                 switch (oConstraint.CType) {
                     case CBCHBProjectParams_v4_0_0.ConstraintType.Level:
                         // Saved constraint indices are one-based and the current list takes
@@ -190,7 +190,7 @@ namespace BRASATEC.Analysis.CBC.HB {
 
             // Respondent Filters
             oV5.RespondentFilterList.Enabled = oV4.RespondentFilterList.Enabled;
-            foreach (CBCHBProjectParams_v4_0_0.RespondentFilter rf in oV4.RespondentFilterList.Filters) {
+            foreach (CBCHBProjectParams_v4_0_0.RespondentFilter rf in oV4.RespondentFilterList.Filters ?? new CBCHBProjectParams_v4_0_0.RespondentFilter[0]) {
                 // An unlisted comparator becomes Equal.
                 BRASATEC.Data.RespondentFilterComparator rfc = BRASATEC.Data.RespondentFilterComparator.Equal;
                 switch (rf.Comparator) {

@@ -165,6 +165,7 @@ namespace BRASATEC.Analysis.CBC.HB {
       newSettings.SaveDraws.Value = oldsettings.SaveDraws.Value;
       newSettings.TaskWeight.Value = oldsettings.TaskWeight.Value;
       newSettings.EstimateNoneIfPresent.Value = oldsettings.EstimateNoneIfPresent.Value;
+      newSettings.BestWorstTaskType = oldsettings.BestWorstTaskType;
       newSettings.ConstraintList = oldsettings.ConstraintList;
       newSettings.RespondentFilterList = oldsettings.RespondentFilterList;
       newSettings.VariableCoding = oldsettings.VariableCoding;
