@@ -612,6 +612,7 @@ namespace CBCHBWin
 			fConstraints.Project = IProject;
 			fConstraints.DirtyChanged += new DirtyEventHandler(this.SubForm_DirtyChanged);
 			fConstraints.ShowDialog();
+			fConstraints.Dispose();
 
 			// Also need to update our own summary info.
 			UpdateDataSummary(this, System.EventArgs.Empty);
@@ -631,6 +632,7 @@ namespace CBCHBWin
 			fRespFilters.Project = IProject;
 			fRespFilters.DirtyChanged += new DirtyEventHandler(this.SubForm_DirtyChanged);
 			fRespFilters.ShowDialog();
+			fRespFilters.Dispose();
 
 			// Also need to update our own summary info.
 			UpdateDataSummary(this, System.EventArgs.Empty);

@@ -177,6 +177,7 @@ namespace CBCHBWin
 					this.listViewBatch.Items.Add(oItem);
 				}
 			}
+			fileDialog.Dispose();
 		}
 
 		private void btRemove_Click(object sender, System.EventArgs e)
@@ -200,6 +201,9 @@ namespace CBCHBWin
 			if (listViewBatch.Items.Count > 0)
 			{
 				Cursor = Cursors.WaitCursor;
+				// The list stays as it is while the batch runs, as the DoEvents calls in the
+				// callbacks below would let these buttons work.
+				btAdd.Enabled = btRemove.Enabled = btExecute.Enabled = false;
 				
 				// Runs on the UI thread. The window repaints only through the DoEvents calls in
 				// the callbacks below.
@@ -224,6 +228,7 @@ namespace CBCHBWin
 
 				// Reset so later callbacks cannot overwrite a finished row's result.
 				iCurrentRunningItem = -1;
+				btAdd.Enabled = btRemove.Enabled = btExecute.Enabled = true;
 				Cursor = Cursors.Default;
 			}
 			else

@@ -210,6 +210,7 @@ namespace CBCHBWin
             {
                 PopulateConstraints();
             }
+            dlg.Dispose();
         }
 
         private void menuItemRemoveConstraint_Click(object sender, System.EventArgs e)

@@ -206,8 +206,9 @@ namespace CBCHBWin
 				if (priorCovarianceMatrix != null)
 				{
 					StringBuilder sb = new StringBuilder();
-					// The field width starts at 10 and grows by one whenever any value in "F5"
-					// format is not strictly shorter than it, and then the whole text is rebuilt.
+					// The field width starts at 10 and grows by one whenever any value in round-trip
+					// ("R") format, which keeps every digit, so that OK stores the values unchanged,
+					// is not strictly shorter than it, and then the whole text is rebuilt.
 					// A value printing as "12345.67891" (11 chars) gives width 12, which keeps at
 					// least one leading space between columns.
 					int valueSize = 10;
@@ -218,9 +219,9 @@ namespace CBCHBWin
 						{
 							for (int j = 0; j < priorCovarianceMatrix.GetLength(1); j++)
 							{
-								if (priorCovarianceMatrix[i,j].ToString("F5").Length < valueSize)
+								if (priorCovarianceMatrix[i,j].ToString("R").Length < valueSize)
 								{
-									sb.Append(priorCovarianceMatrix[i,j].ToString("F5").PadLeft(valueSize));
+									sb.Append(priorCovarianceMatrix[i,j].ToString("R").PadLeft(valueSize));
 								}
 								else
 								{
@@ -375,11 +376,11 @@ namespace CBCHBWin
 						try
 						{
 							double value = Convert.ToDouble(token);
-							// Same width rule as on load. Tokens that fail to convert show as ###
-							// and never force a wider field.
-							if (value.ToString("F5").Length < valueSize)
+							// Same width rule as on load. Tokens that fail to convert are kept as
+							// typed, after a space, and never force a wider field.
+							if (value.ToString("R").Length < valueSize)
 							{
-								sb.Append(value.ToString("F5").PadLeft(valueSize));
+								sb.Append(value.ToString("R").PadLeft(valueSize));
 							}
 							else
 							{
@@ -390,7 +391,7 @@ namespace CBCHBWin
 						}
 						catch
 						{
-							string sText = "###";
+							string sText = " " + token;
 							sb.Append(sText.PadLeft(valueSize));
 						}
 					}

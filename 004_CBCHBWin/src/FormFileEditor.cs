@@ -265,11 +265,17 @@ namespace CBCHBWin
 		private void menuItemFileSave_Click(object sender, System.EventArgs e)
 		{
 			this.Cursor = Cursors.WaitCursor;
-			this.richTextBoxDataFile.SaveFile(this.strDataFile, RichTextBoxStreamType.PlainText);
-			// The flag is cleared only after SaveFile returns, so a save that throws leaves the
-			// file marked as changed.
-			bNeedsSave = false;
-			this.Cursor = Cursors.Default;
+			try
+			{
+				this.richTextBoxDataFile.SaveFile(this.strDataFile, RichTextBoxStreamType.PlainText);
+				// The flag is cleared only after SaveFile returns, so a save that throws leaves the
+				// file marked as changed.
+				bNeedsSave = false;
+			}
+			finally
+			{
+				this.Cursor = Cursors.Default;
+			}
 		}
 
 		private void menuItemFileClose_Click(object sender, System.EventArgs e)

@@ -603,6 +603,7 @@ namespace CBCHBWin
 			{
 				textBoxProjectFolder.Text = fbd.SelectedPath;
 			}
+			fbd.Dispose();
 		}
 
 		private void btChangeFont_Click(object sender, System.EventArgs e)
@@ -627,6 +628,7 @@ namespace CBCHBWin
 				iCurFileSize        = frm.CurBetasFileSize;
 				iCumFileSize        = frm.CumBetasFileSize;
 			}
+			frm.Dispose();
 		}
 
 		private void ckAutoMemManagement_CheckedChanged(object sender, System.EventArgs e)

@@ -1280,12 +1280,14 @@ namespace CBCHBWin
 					MessageBoxIcon.Question);
 
 				// Yes saves and closes, No closes without saving, and Cancel keeps the window
-				// open.
+				// open. The save handler reports its own failures, after which the project is
+				// still changed and the window stays open.
 				if (dr == DialogResult.Yes)
 				{
 					try
 					{
 						menuItemFileSave_Click(this, EventArgs.Empty);
+						e.Cancel = bIsDirty;
 					}
 					catch (Exception exc)
 					{
@@ -1524,13 +1526,15 @@ namespace CBCHBWin
 					MessageBoxButtons.YesNo,
 					MessageBoxIcon.Question);
 
-				// The save handler reports its own failures in a message box. Estimation then goes
-				// ahead with whatever is on disk.
+				// The save handler reports its own failures in a message box. A project still
+				// unsaved afterwards is not estimated.
 				if (dr == DialogResult.Yes)
 				{
 					try
 					{
 						menuItemFileSave_Click(this, EventArgs.Empty);
+						if (bIsDirty)
+							return;
 					}
 					catch (Exception exc)
 					{

@@ -389,6 +389,15 @@ namespace CBCHB.Tests
 			Assert.Equal(strAs, form.ProjectFileName);
 			Assert.True(File.Exists(strAs));
 
+			// a save that fails on closing keeps the window open
+			File.Delete(strAs);
+			Directory.CreateDirectory(strAs);
+			Ctrl<RichTextBox>(form, "richTextBoxNotes").Text = "unsaved";
+			using (new ModalAnswers(ModalAnswers.Message(DialogResult.Yes)))
+				UI.Click(form, "menuItemFileClose");
+			Assert.Contains(form, main.MdiChildren);
+			Directory.Delete(strAs);
+
 			Ctrl<RichTextBox>(form, "richTextBoxNotes").Text = "second";
 			using (ModalAnswers modal = new ModalAnswers(ModalAnswers.Message(DialogResult.Cancel)))
 			{

@@ -25,9 +25,17 @@ namespace CBCHB.Tests
 			using (new ModalAnswers())
 				form = MainWindowTests.Start(new ApplicationSettings());
 			string[] rows = null;
+			FormBatchEstimation batchForm = null;
+			// a click on Remove while the first project runs, after its licence messages, changes no row
+			ModalAnswers.Answer removeWhileRunning = new ModalAnswers.Answer
+			{
+				Fits = m => UI.IsMessageBox(m) && UI.TextOf(m).StartsWith("The verify module"),
+				Act = m => { m.Close(); batchForm.BeginInvoke((Action)(() => UI.Field<Button>(batchForm, "btRemove").PerformClick())); }
+			};
 			using (new ModalAnswers(
 				ModalAnswers.For<FormBatchEstimation>(f =>
 				{
+					batchForm = f;
 					Button add = UI.Field<Button>(f, "btAdd");
 					add.PerformClick();
 					add.PerformClick();
@@ -35,6 +43,7 @@ namespace CBCHB.Tests
 					ListView batch = UI.Field<ListView>(f, "listViewBatch");
 					batch.Items[1].Selected = true;
 					UI.Field<Button>(f, "btRemove").PerformClick();
+					batch.Items[0].Selected = true;
 					UI.Field<Button>(f, "btExecute").PerformClick();
 					rows = batch.Items.Cast<ListViewItem>().Select(i => i.SubItems[0].Text + ": " + i.SubItems[1].Text).ToArray();
 					UI.Field<Button>(f, "btClose").PerformClick();
@@ -42,7 +51,8 @@ namespace CBCHB.Tests
 				ModalAnswers.For<Form>(f => UI.ChooseFile(f, strFirst, "Open")),
 				ModalAnswers.For<Form>(f => UI.ChooseFile(f, strSecond, "Open")),
 				ModalAnswers.For<Form>(f => UI.ChooseFile(f, strSecond, "Open")),
-				ModalAnswers.Message(DialogResult.Yes)))
+				ModalAnswers.Message(DialogResult.Yes), removeWhileRunning,
+				new ModalAnswers.Answer { Fits = m => UI.TextOf(m).StartsWith("Are you sure"), Act = m => UI.Press(m, DialogResult.Yes) }))
 				UI.Click(form, "menuItemAnalysisBatchEstimation");
 			Assert.Equal(new[] { strFirst + ": Failed (The client could not be validated.)", strSecond + ": Failed (The client could not be validated.)" }, rows);
 			form.Close();

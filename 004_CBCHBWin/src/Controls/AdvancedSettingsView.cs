@@ -70,7 +70,8 @@ namespace CBCHBWin.Controls
     /// <summary>
     /// Reads each setting from the project. The value is set before ValueChanged is subscribed
     /// here, so loading does not immediately write back, although the Designer also wires
-    /// numPriorVariance.ValueChanged.
+    /// numPriorVariance.ValueChanged. Each handler is taken off before it is added, so that it
+    /// is wired once, however often a project is assigned.
     /// </summary>
     private void LoadSettings()
     {
@@ -89,6 +90,7 @@ namespace CBCHBWin.Controls
       numPriorDegreesOfFreedom.Default = iDefault;
       numPriorDegreesOfFreedom.Min = iMin;
       numPriorDegreesOfFreedom.Max = iMax;
+      numPriorDegreesOfFreedom.ValueChanged -= new EventHandler(numPriorDegreesOfFreedom_ValueChanged);
       numPriorDegreesOfFreedom.ValueChanged += new EventHandler(numPriorDegreesOfFreedom_ValueChanged);
 
       IProject.GetPriorVariance(ref dblValue, ref dblDefault, ref dblMin, ref dblMax);
@@ -96,11 +98,13 @@ namespace CBCHBWin.Controls
       numPriorVariance.Default = dblDefault;
       numPriorVariance.Min = dblMin;
       numPriorVariance.Max = dblMax;
+      numPriorVariance.ValueChanged -= new EventHandler(numPriorVariance_ValueChanged);
       numPriorVariance.ValueChanged += new EventHandler(numPriorVariance_ValueChanged);
      
       // The second flag is kept as the default state of the custom-matrix checkbox, which
       // RestoreDefaultSettings reapplies.
       IProject.GetUsePriorCovarianceMatrix(ref bUsePriorCovMatrix, ref bCustomPriorCov);
+      ckpCustomPriorCov.CheckedChanged -= new EventHandler(ckpCustomPriorCov_CheckedChanged);
       ckpCustomPriorCov.CheckedChanged += new EventHandler(ckpCustomPriorCov_CheckedChanged);
       ckpCustomPriorCov.Checked = bUsePriorCovMatrix;
       // Called directly so that the enabled states and the project flag are applied even if
