@@ -1946,8 +1946,11 @@ namespace CBCHBWin
 			int iAtt1 = 0, iAtt2 = 0;
 			IProject.AttributeInfo.GetInteraction(iIdx, ref iAtt1, ref iAtt2);
 
-			string sAtt1 = IProject.AttributeInfo.GetAttributeLabel(iAtt1);
-			string sAtt2 = IProject.AttributeInfo.GetAttributeLabel(iAtt2);
+			// An attribute removed since the pair was made shows as a placeholder, as in the
+			// constraint list, so that the window still opens.
+			int iAttCnt = IProject.AttributeInfo.AttributeCount;
+			string sAtt1 = (iAtt1 < iAttCnt) ? IProject.AttributeInfo.GetAttributeLabel(iAtt1) : string.Format("UNKNOWNATT_{0}", iAtt1);
+			string sAtt2 = (iAtt2 < iAttCnt) ? IProject.AttributeInfo.GetAttributeLabel(iAtt2) : string.Format("UNKNOWNATT_{0}", iAtt2);
 
 			// For example, with attributes labelled Brand and Price this gives "'Brand' interacts
 			// with 'Price'".

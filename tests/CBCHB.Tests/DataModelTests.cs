@@ -106,6 +106,13 @@ namespace CBCHB.Tests
 			table.SetAttributeCodingMethod(2, AttributeCodingMethod.Excluded);
 			Assert.Equal(3, table.GetCodedParameterCount(VariableCodingMethod.Effects, false));
 			Assert.Contains("excluded", Assert.Single(table.QueryErrors()).Text);
+
+			// pairs of the same attributes are one key, and none equals null
+			Assert.Single(new System.Collections.Generic.HashSet<AttributeInteraction> { new AttributeInteraction(0, 2), new AttributeInteraction(2, 0) });
+			Assert.True(new AttributeInteraction(0, 2) != null);
+			// the coding methods offered can be narrowed from the ones offered now
+			table.AvailableCodingMethods = table.AvailableCodingMethods.Where(c => c != AttributeCodingMethod.Excluded);
+			Assert.Equal(5, table.AvailableCodingMethods.Count());
 		}
 
 		[Fact]
@@ -116,6 +123,8 @@ namespace CBCHB.Tests
 			Assert.Equal(20.0, table.GetAttributeLevelValue(1, 1));
 			Assert.Equal(-10.0, table.GetAttributeLevelValue(1, 1, true));
 			Assert.Equal("Brand [Part Worth, 3 levels]", table.GetAttributeSummary(0));
+			table.SetAttributeCodingMethod(0, AttributeCodingMethod.Piecewise);
+			Assert.Equal("Brand [Piecewise, 3 levels]", table.GetAttributeSummary(0));
 			Assert.Throws<ArgumentException>(() => table.SetAttributeLabel(3, "x"));
 		}
 

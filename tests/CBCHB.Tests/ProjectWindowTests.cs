@@ -188,6 +188,14 @@ namespace CBCHB.Tests
 			int a1 = 0, a2 = 0;
 			project.AttributeInfo.GetInteraction(0, ref a1, ref a2);
 			Assert.Equal(new[] { 0, 2 }, new[] { a1, a2 });
+			// removing an attribute of the interaction leaves a warning, and the count goes on
+			attributes.Items[2].Selected = true;
+			using (new ModalAnswers(ModalAnswers.Message(DialogResult.Yes)))
+				UI.Click(form, "menuItemRemoveAttribute");
+			Assert.Contains("Warning: Ignoring interaction #1 because one of the  attributes does not exist.", Checklist());
+			// as the window lists it when the saved project opens
+			form.GetType().GetMethod("PopulateInteractions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(form, null);
+			Assert.Equal("'Brand' interacts with 'UNKNOWNATT_2'", interactions.Items.Cast<ListViewItem>().Single().Text);
 			interactions.Items[0].Selected = true;
 			using (new ModalAnswers(ModalAnswers.Message(DialogResult.Yes)))
 				UI.Click(form, "menuItemRemoveInteraction");

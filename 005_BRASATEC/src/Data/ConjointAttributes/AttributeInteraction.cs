@@ -10,24 +10,25 @@ namespace BRASATEC.Data.ConjointAttributes
 
     /// <summary>
     /// Equality compares the two indices, not references, so two separately built pairs for the
-    /// same attributes match.
+    /// same attributes match, and hash alike. A null pair equals only null.
     /// </summary>
     public static bool Equals(AttributeInteraction ai1, AttributeInteraction ai2)
     {
+      if ((object)ai1 == null || (object)ai2 == null) return ((object)ai1 == (object)ai2);
       return (ai1.Attribute1 == ai2.Attribute1 && ai1.Attribute2 == ai2.Attribute2);
     }
     public override bool Equals(object o)
     {
-      return Equals(this, (AttributeInteraction)o);
+      return Equals(this, o as AttributeInteraction);
     }
     public override int GetHashCode()
     {
-      return base.GetHashCode();
+      return (Attribute1 * 397) ^ Attribute2;
     }
 
     public static bool operator ==(AttributeInteraction ai1, AttributeInteraction ai2)
     {
-      return (ai1.Attribute1 == ai2.Attribute1 && ai1.Attribute2 == ai2.Attribute2);
+      return Equals(ai1, ai2);
     }
     public static bool operator !=(AttributeInteraction ai1, AttributeInteraction ai2)
     {

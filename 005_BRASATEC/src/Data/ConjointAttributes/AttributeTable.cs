@@ -121,8 +121,10 @@ namespace BRASATEC.Data.ConjointAttributes
     { if (iAtt < 0 || iAtt >= this.AttributeCount) throw new ArgumentException();
       string strLabel = this.lstAttributes[iAtt].Label;
       switch (this.lstAttributes[iAtt].CodingMethod)
-      { case AttributeCodingMethod.PartWorth:   return (string.Format("{0} [{1}, {2} levels]", strLabel, this.GetAttributeCodingMethod(iAtt).ToDescription(), this.GetAttributeLevelCount(iAtt)));
-        case AttributeCodingMethod.Linear:      return (string.Format("{0} [{1}]", strLabel, this.GetAttributeCodingMethod(iAtt).ToDescription()));
+      { case AttributeCodingMethod.PartWorth:
+        case AttributeCodingMethod.Piecewise:   return (string.Format("{0} [{1}, {2} levels]", strLabel, this.GetAttributeCodingMethod(iAtt).ToDescription(), this.GetAttributeLevelCount(iAtt)));
+        case AttributeCodingMethod.Linear:
+        case AttributeCodingMethod.LogLinear:   return (string.Format("{0} [{1}]", strLabel, this.GetAttributeCodingMethod(iAtt).ToDescription()));
         case AttributeCodingMethod.UserSpecified: return (string.Format("{0} [{1}]", strLabel, this.GetAttributeCodingMethod(iAtt).ToDescription()));
         case AttributeCodingMethod.Excluded:    return (string.Format("{0} [{1}]", strLabel, this.GetAttributeCodingMethod(iAtt).ToDescription()));
         default:                                throw new Exception("The attribute coding method is invalid."); } }
@@ -246,8 +248,9 @@ namespace BRASATEC.Data.ConjointAttributes
     public IEnumerable<AttributeCodingMethod> AvailableCodingMethods
     {
       get { return (this.lstAvailableCodings); }
-      // The old list is cleared first. A null value therefore leaves no coding methods available.
-      set { this.lstAvailableCodings.Clear(); if (value != null) this.lstAvailableCodings = value.ToList(); }
+      // The new list is read before the old one is cleared, so a value drawn from the getter keeps
+      // its methods. A null value leaves no coding methods available.
+      set { List<AttributeCodingMethod> lstNew = (value != null) ? value.ToList() : null; this.lstAvailableCodings.Clear(); if (lstNew != null) this.lstAvailableCodings = lstNew; }
     }
 
     #endregion
@@ -284,6 +287,8 @@ namespace BRASATEC.Data.ConjointAttributes
           case AttributeCodingMethod.Excluded: break; }
       foreach (AttributeInteraction interaction in this.lstInteractions)
       { int iLexp = 0, iRexp = 0;
+        // A pair left behind by RemoveAttribute is ignored, as QueryErrors warns.
+        if (interaction.Attribute1 >= this.AttributeCount || interaction.Attribute2 >= this.AttributeCount) continue;
         switch (lstAttributes[interaction.Attribute1].CodingMethod)
         { case AttributeCodingMethod.PartWorth:  iLexp = this.lstAttributes[interaction.Attribute1].LevelCount - iDummyDrop; break;
           case AttributeCodingMethod.Piecewise:  iLexp = this.lstAttributes[interaction.Attribute1].LevelCount - iDummyDrop; break;

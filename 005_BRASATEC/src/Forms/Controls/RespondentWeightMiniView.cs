@@ -38,7 +38,8 @@ namespace BRASATEC.Forms.Controls
 
     private void cbVariable_SelectedIndexChanged(object sender, EventArgs e)
     {
-      if (this.RespondentWeightInfo != null) 
+      // Clearing the list selects none, which is not stored.
+      if (this.RespondentWeightInfo != null && this.cbVariable.SelectedIndex >= 0) 
         this.RespondentWeightInfo.SetRespondentWeightingVariable(this.cbVariable.SelectedIndex);
     }
 

@@ -46,7 +46,7 @@ namespace BRASATEC.Forms.Controls
 				this.RespondentWeightInfo = respweights;
 
 				// Clearing can raise OnSelectedIndexChanged while RespondentWeightInfo is already
-				// set, which may write -1 back as the weighting variable.
+				// set; with no item selected it stores nothing.
 				this.Items.Clear();
 				if (this.DemographicData.IsDemographicDataAvailable)
 				{
@@ -75,12 +75,13 @@ namespace BRASATEC.Forms.Controls
 		#region Event Handlers
 
 		/// <summary>
-		/// Every selection change, including those made by Initialize or a file change, is stored
-		/// at once as the weighting variable.
+		/// Every selection of an item, including those made by Initialize or a file change, is
+		/// stored at once as the weighting variable. Clearing the list selects none and is not
+		/// stored, so a new file keeps the chosen variable.
 		/// </summary>
 		protected override void OnSelectedIndexChanged(EventArgs e)
 		{
-			if (this.RespondentWeightInfo != null)
+			if (this.RespondentWeightInfo != null && this.SelectedIndex >= 0)
 				this.RespondentWeightInfo.SetRespondentWeightingVariable(this.SelectedIndex);
 			base.OnSelectedIndexChanged(e);
 		}
