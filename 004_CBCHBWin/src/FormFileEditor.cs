@@ -249,14 +249,16 @@ namespace CBCHBWin
 			}
 
 			this.Text = strText;
+			bool bCanRedo = this.richTextBoxDataFile.CanRedo;
+			bool bCanUndo = this.richTextBoxDataFile.CanUndo;
 			bool bCanPaste = this.richTextBoxDataFile.CanPaste(DataFormats.GetFormat(DataFormats.Text));
 			// The menu bar shows merged copies of these items, so they are merged again on a change.
-			if (this.menuItemEditRedo.Enabled != this.richTextBoxDataFile.CanRedo
-				|| this.menuItemEditUndo.Enabled != this.richTextBoxDataFile.CanUndo
+			if (this.menuItemEditRedo.Enabled != bCanRedo
+				|| this.menuItemEditUndo.Enabled != bCanUndo
 				|| this.menuItemEditPaste.Enabled != bCanPaste)
 			{
-				this.menuItemEditRedo.Enabled = this.richTextBoxDataFile.CanRedo;
-				this.menuItemEditUndo.Enabled = this.richTextBoxDataFile.CanUndo;
+				this.menuItemEditRedo.Enabled = bCanRedo;
+				this.menuItemEditUndo.Enabled = bCanUndo;
 				this.menuItemEditPaste.Enabled = bCanPaste;
 				((FormMain)MdiParent).UpdateMergedMenus();
 			}

@@ -248,9 +248,9 @@ namespace BRASATEC.Data.ConjointAttributes
     public IEnumerable<AttributeCodingMethod> AvailableCodingMethods
     {
       get { return (this.lstAvailableCodings); }
-      // The new list is read before the old one is cleared, so a value drawn from the getter keeps
-      // its methods. A null value leaves no coding methods available.
-      set { List<AttributeCodingMethod> lstNew = (value != null) ? value.ToList() : null; this.lstAvailableCodings.Clear(); if (lstNew != null) this.lstAvailableCodings = lstNew; }
+      // A new list is made from the value, so a value drawn from the getter keeps its methods. A
+      // null value leaves no coding methods available.
+      set { this.lstAvailableCodings = (value != null) ? value.ToList() : new List<AttributeCodingMethod>(); }
     }
 
     #endregion
