@@ -18,7 +18,7 @@ namespace BRASATEC.Data.CBC
 		private string strResponseFile = String.Empty;
 		private ChoiceTaskNoneOption enumNoneType;
 		private ChoiceTaskResponseType enumResponseType = ChoiceTaskResponseType.PerConcept;
-		private bool bDesignNasNoneOption;
+		private bool bDesignHasNoneOption;
 
 		#endregion
 
@@ -39,7 +39,7 @@ namespace BRASATEC.Data.CBC
 			csv.strDesignFile = strDesignFile;
 			// The design file is opened once here to look for none concepts, then again below to
 			// load its versions.
-			csv.bDesignNasNoneOption = DesignHasNoneOption(csv.strDesignFile, locale);
+			csv.bDesignHasNoneOption = DesignHasNoneOption(csv.strDesignFile, locale);
 			using (DesignFile filDesign = DesignFile.Open(strDesignFile, locale))
 			{
 				ConjointDesignVersion version;
@@ -56,7 +56,7 @@ namespace BRASATEC.Data.CBC
 			csv.enumNoneType = enumNoneType;
 			// Per-concept responses force Present whenever the design already holds a none
 			// concept, overriding the caller's choice before the checks below.
-			if (csv.enumResponseType == ChoiceTaskResponseType.PerConcept && csv.bDesignNasNoneOption)
+			if (csv.enumResponseType == ChoiceTaskResponseType.PerConcept && csv.bDesignHasNoneOption)
 			{
 				csv.enumNoneType = ChoiceTaskNoneOption.Present;
 			}
@@ -64,7 +64,7 @@ namespace BRASATEC.Data.CBC
 			{
 				throw new Exception("Dual none responses cannot be used with per-concept (constant sum) responses.");
 			}
-			if (csv.bDesignNasNoneOption && csv.enumNoneType == ChoiceTaskNoneOption.DualResponse)
+			if (csv.bDesignHasNoneOption && csv.enumNoneType == ChoiceTaskNoneOption.DualResponse)
 			{
 				throw new Exception("Dual none responses cannot be used with none concepts in the design.");
 			}
@@ -130,7 +130,7 @@ namespace BRASATEC.Data.CBC
 						int iConcepts = version[t].NumConcepts;
 						// A none concept is appended only when the design lacks one; its levels
 						// stay at zero because only the design's concepts are copied.
-						if (!this.bDesignNasNoneOption && this.enumNoneType == ChoiceTaskNoneOption.Present)
+						if (!this.bDesignHasNoneOption && this.enumNoneType == ChoiceTaskNoneOption.Present)
 						{
 							iConcepts++;
 						}
@@ -188,7 +188,7 @@ namespace BRASATEC.Data.CBC
 					// added none concept.
 					int iExpectedResponses = 0;
 					foreach (ConjointTask t in version.Tasks) iExpectedResponses += t.NumConcepts;
-					if (!this.bDesignNasNoneOption && this.enumNoneType == ChoiceTaskNoneOption.Present)
+					if (!this.bDesignHasNoneOption && this.enumNoneType == ChoiceTaskNoneOption.Present)
 					{
 						iExpectedResponses += iTasks;
 					}
@@ -201,7 +201,7 @@ namespace BRASATEC.Data.CBC
 					for (int t = 0; t < iTasks; t++)
 					{
 						int c = version[t].NumConcepts;
-						if (!this.bDesignNasNoneOption && this.enumNoneType == ChoiceTaskNoneOption.Present) c++;
+						if (!this.bDesignHasNoneOption && this.enumNoneType == ChoiceTaskNoneOption.Present) c++;
 						ChoiceTask task = new ChoiceTask();
 						task.Concepts = new double[c, version[t].NumAttributes];
 						for (int i = 0; i < version[t].NumConcepts; i++)
@@ -291,7 +291,7 @@ namespace BRASATEC.Data.CBC
 		{
 			using (DesignFile filDesign = DesignFile.Open(strDesignFile, locale))
 			{
-				bool bFirstVersion = false;
+				bool bFirstVersionRead = false;
 				if (filDesign.AttributeLabels.Length > 0)
 				{
 					astrAttLabels = filDesign.AttributeLabels;
@@ -304,7 +304,7 @@ namespace BRASATEC.Data.CBC
 				ConjointDesignVersion version = null;
 				while (filDesign.ReadNextVersion(out version))
 				{
-					if (!bFirstVersion)
+					if (!bFirstVersionRead)
 					{
 						Int32 numAttributes = filDesign.NumAttributes;
 						aiNumLevels = new Int32[numAttributes];
@@ -313,7 +313,7 @@ namespace BRASATEC.Data.CBC
 						{
 							aenumCodings[k] = ConjointAttributes.AttributeCodingMethod.PartWorth;
 						}
-						bFirstVersion = true;
+						bFirstVersionRead = true;
 					}
 
 					foreach (ConjointTask task in version.Tasks)
@@ -347,17 +347,17 @@ namespace BRASATEC.Data.CBC
 
 			// look for the case where there are no real attributes in the CSV file: all numeric one-level attributes
 			// in this case, treat all of the attributes as non-numeric
-			bool bAllTricks = true;
-			// Every attribute standard with at most one level means the columns carry no real
+			bool bAllSingleLevel = true;
+			// Every part-worth attribute with at most one level means the columns carry no real
 			// levels, so all are made non-numeric.
-			for (int a = 0; a < aiNumLevels.Length && bAllTricks != false; a++)
+			for (int a = 0; a < aiNumLevels.Length && bAllSingleLevel; a++)
 			{
 				if (aiNumLevels[a] > 1 || aenumCodings[a] != ConjointAttributes.AttributeCodingMethod.PartWorth)
 				{
-					bAllTricks = false;
+					bAllSingleLevel = false;
 				}
 			}
-			if (bAllTricks)
+			if (bAllSingleLevel)
 			{
 				for (int a = 0; a < aenumCodings.Length; a++)
 				{
@@ -367,7 +367,7 @@ namespace BRASATEC.Data.CBC
 		}
 
 		/// <summary>
-		/// Interrogates the design file to determine the maximum number of versions in the file.
+		/// Interrogates the design file to determine the largest number of tasks of its versions.
 		/// </summary>
 		/// <param name="strDesignFile">The file to open.</param>
 		/// <param name="aoTaskList">An array of tasks. If the file pathname is an empty string, the array has length 0.</param>

@@ -413,7 +413,7 @@ namespace BRASATEC.Data.CBC
                 SeekToBegin();
 
                 // Read every respondent, counting anything we can.
-                CBCRespondent resp = new CBCRespondent();
+                CBCRespondent resp;
                 // Any parse error throws out of this loop into the catch below, so a bad
                 // respondent ends the summary with an error message and the counts read so far are
                 // discarded.
@@ -465,7 +465,7 @@ namespace BRASATEC.Data.CBC
                     strSummary.AppendLine();
                     if (iTotalTasks > 0)
                     {
-                        dAvgTasks = ((double)iTotalTasks / (double)iNumResps);
+                        dAvgTasks = (double)iTotalTasks / iNumResps;
                         strSummary.AppendFormat("\tAverage tasks per respondent: {0}", dAvgTasks);
                         strSummary.AppendLine();
                     }
@@ -473,7 +473,7 @@ namespace BRASATEC.Data.CBC
                     // Printing task data.
                     if (iTotalTasks > 0 && iTotalConcepts > 0)
                     {
-                        dAvgConcepts = ((double)iTotalConcepts / (double)iTotalTasks);
+                        dAvgConcepts = (double)iTotalConcepts / iTotalTasks;
                         strSummary.AppendFormat("\tAverage concepts per task: {0}", dAvgConcepts);
                         strSummary.AppendLine();
                     }
@@ -481,7 +481,7 @@ namespace BRASATEC.Data.CBC
                     // Printing concept data.
                     if (iTotalAttributes > 0)
                     {
-                        dAvgAttr = ((double)iTotalAttributes / (double)iNumResps);
+                        dAvgAttr = (double)iTotalAttributes / iNumResps;
                         strSummary.AppendFormat("\tAverage attributes per concept: {0}", dAvgAttr);
                         strSummary.AppendLine();
                     }
@@ -557,7 +557,7 @@ namespace BRASATEC.Data.CBC
                     // the respondent's default value.
                     using (LegacyChoiceFileReader readOpen = LegacyChoiceFileReader.OpenFile(strFile))
                     {
-                        CBCRespondent curResp = new CBCRespondent();
+                        CBCRespondent curResp;
                         readOpen.ReadNextRespondent(out curResp);
                         return curResp.NoneOption;
                     }
@@ -613,7 +613,7 @@ namespace BRASATEC.Data.CBC
                         {
                             for (int iCol = 0; iCol < oCurTask.NumAttributes; iCol++)
                             {
-                                // Only deal with values if the attribute is still quantitative
+                                // Only deal with values if the attribute is still part-worth
                                 if (aenumCodings[iCol] != AttributeCodingMethod.UserSpecified)
                                 {
                                     double dValue = oCurTask.Concepts[iRow, iCol];
@@ -638,20 +638,20 @@ namespace BRASATEC.Data.CBC
 
             // If every attribute has at most one level, all of them
             // are switched to the other coding
-            bool bSame = true;
-            // If every column is quantitative with at most one level, quantitative coding carries
-            // no contrast, so all columns become Discrete. A single column with more than one
-            // level, or any Discrete column, keeps the codings as found.
-            for (int iLoop = 0; iLoop < iTotalAttributes && bSame != false; iLoop++)
+            bool bAllSingleLevel = true;
+            // If every column is part-worth with at most one level, part-worth coding carries
+            // no contrast, so all columns become user-specified. A single column with more than one
+            // level, or any user-specified column, keeps the codings as found.
+            for (int iLoop = 0; iLoop < iTotalAttributes && bAllSingleLevel; iLoop++)
             {
                 if (aiNumLevels[iLoop] > 1 || aenumCodings[iLoop] != AttributeCodingMethod.PartWorth)
                 {
-                    bSame = false;
+                    bAllSingleLevel = false;
                 }
             }
 
             // With no respondents iTotalAttributes stays 0, so both arrays are returned as null.
-            if (bSame)
+            if (bAllSingleLevel)
             {
                 for (int iLoop = 0; iLoop < iTotalAttributes; iLoop++)
                 {

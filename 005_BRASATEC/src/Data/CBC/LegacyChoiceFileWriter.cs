@@ -40,7 +40,7 @@ namespace BRASATEC.Data.CBC
 			resw.writer = new StreamWriter(strFile, false, Encoding.ASCII);
 			// The extension alone picks the format: a case-insensitive ".chs" ending selects
 			// allocation (constant-sum) output, anything else single-choice.
-			resw.bConstantSum = strFile.EndsWith(".chs", true, null);
+			resw.bConstantSum = strFile.EndsWith(ChsFileExtension, true, null);
 			return resw;
 		}
 
@@ -72,11 +72,11 @@ namespace BRASATEC.Data.CBC
 
 			// Flag written in each respondent header: 0 for no none, 1 for a none concept, 2 for
 			// dual-response none.
-			int dualNone = 0;
+			int iNoneFlag = 0;
 			switch (resp.NoneOption)
 			{
 				case ChoiceTaskNoneOption.Present:
-					dualNone = 1;
+					iNoneFlag = 1;
 					break;
 
 				case ChoiceTaskNoneOption.DualResponse:
@@ -84,7 +84,7 @@ namespace BRASATEC.Data.CBC
 					{
 						throw new Exception("A .chs file is not compatible with dual-response none.");
 					}
-					dualNone = 2;
+					iNoneFlag = 2;
 					break;
 			}
 
@@ -104,7 +104,7 @@ namespace BRASATEC.Data.CBC
 			
 			// Header order is ID, demographic count, attribute count, task count, none flag; the
 			// attribute count is the file-wide value, not this respondent's.
-			writer.WriteLine("{0} {1} {2} {3} {4}", resp.RespondentID, resp.NumDemographics, this.iNumAttributes, resp.NumTasks, dualNone);
+			writer.WriteLine("{0} {1} {2} {3} {4}", resp.RespondentID, resp.NumDemographics, this.iNumAttributes, resp.NumTasks, iNoneFlag);
 			if (resp.NumDemographics > 0)
 			{
 				for (int d = 0; d < resp.NumDemographics; d++) {
