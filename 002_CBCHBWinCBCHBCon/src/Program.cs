@@ -249,8 +249,7 @@ namespace CBCHBWin.CBCHBCon
                         // Once estimation finishes, the progress line is blanked and the cursor is
                         // moved back to its start, so OK or the error prints where the progress
                         // was.
-                        ConsoleEx.Write(Convert.ToInt16(0),
-                            Convert.ToInt16(iCursorTop), strSpaces);
+                        ConsoleEx.Write(0, iCursorTop, strSpaces);
                         Console.SetCursorPosition(0, iCursorTop);
 
                         if (bResult)
@@ -545,12 +544,12 @@ namespace CBCHBWin.CBCHBCon
                     }
                     else if (command == "setcustompriorcovariancematrix")
                     {
-                        // Builds a square matrix with dInlierVariance on the diagonal and
-                        // dOutlierVariance everywhere else. For example, "3 2 0.5" gives
+                        // Builds a square matrix with dVariance on the diagonal and
+                        // dCovariance everywhere else. For example, "3 2 0.5" gives
                         // [[2,0.5,0.5],[0.5,2,0.5],[0.5,0.5,2]].
                         int iSize = ConvertToInt32(arguments[0]);
-                        double dInlierVariance = ConvertToDouble(arguments[1]);
-                        double dOutlierVariance = ConvertToDouble(arguments[2]);
+                        double dVariance = ConvertToDouble(arguments[1]);
+                        double dCovariance = ConvertToDouble(arguments[2]);
 
                         // create an array of sufficient size
                         double[,] matrix = new double[iSize, iSize];
@@ -561,7 +560,7 @@ namespace CBCHBWin.CBCHBCon
                             for (int j = 0; j < iSize; j++)
                             {
                                 matrix[i, j] = (i == j)
-                                    ? dInlierVariance : dOutlierVariance;
+                                    ? dVariance : dCovariance;
                             }
                         }
 
@@ -884,15 +883,15 @@ namespace CBCHBWin.CBCHBCon
                 str = str.Substring(1, str.Length - 2);
 
                 // split the array
-                List<double> lookup = new List<double>();
-                foreach (string str2 in str.Split(
+                List<double> lstValues = new List<double>();
+                foreach (string strValue in str.Split(
                     new char[] { ',', ' ', '\t' },
                     StringSplitOptions.RemoveEmptyEntries))
                 {
-                    lookup.Add(Convert.ToDouble(str2, locale));
+                    lstValues.Add(Convert.ToDouble(strValue, locale));
                 }
 
-                return lookup.ToArray();
+                return lstValues.ToArray();
             }
             catch
             {
@@ -919,34 +918,34 @@ namespace CBCHBWin.CBCHBCon
             try
             {
                 // split the matrix
-                List<double> lookup = new List<double>();
+                List<double> lstValues = new List<double>();
                 // Brackets are treated as plain separators, so row grouping is not checked.
                 // "[[1,2],[3,4]]" and "1 2 3 4" give the same matrix.
-                foreach (string str2 in str.Split(
+                foreach (string strValue in str.Split(
                     new char[] { '[', ']', ',', ' ', '\t' },
                     StringSplitOptions.RemoveEmptyEntries))
                 {
-                    lookup.Add(Convert.ToDouble(str2, locale));
+                    lstValues.Add(Convert.ToDouble(strValue, locale));
                 }
                 
                 // check that it is a square matrix
-                if (Math.Sqrt(lookup.Count) % 1 != 0)
+                if (Math.Sqrt(lstValues.Count) % 1 != 0)
                 {
                     throw new Exception();
                 }
                 
                 // determine the number of (square) dimensions
-                int levels = Convert.ToInt32(Math.Sqrt(lookup.Count));
+                int iSize = Convert.ToInt32(Math.Sqrt(lstValues.Count));
 
                 // initialize the matrix
-                double[,] arrVarianceMatrix = new double[levels, levels];
+                double[,] arrVarianceMatrix = new double[iSize, iSize];
                 int iIndex = 0;
                 // Filled in row-major order: the values 1 2 3 4 give the rows [1,2] and [3,4].
-                for (int i = 0; i < levels; i++)
+                for (int i = 0; i < iSize; i++)
                 {
-                    for (int j = 0; j < levels; j++)
+                    for (int j = 0; j < iSize; j++)
                     {
-                        arrVarianceMatrix[i, j] = lookup[iIndex];
+                        arrVarianceMatrix[i, j] = lstValues[iIndex];
                         iIndex++;
                     }
                 }
