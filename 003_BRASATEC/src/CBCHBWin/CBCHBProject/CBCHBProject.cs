@@ -542,18 +542,18 @@ namespace CBCHBWin.CBCHBProject
                 {
                     bufferfile.Write(false);
                     bufferfile.Write(true);
-                    Double[] m = project.AlphaMatrixInfo.GetCustomPriorAlphaMeans();
-                    Double[,] v = project.AlphaMatrixInfo.GetCustomPriorAlphaVariances();
+                    Double[] adblMeans = project.AlphaMatrixInfo.GetCustomPriorAlphaMeans();
+                    Double[,] adblVariances = project.AlphaMatrixInfo.GetCustomPriorAlphaVariances();
 
                     // The means length also sets the size of the variance matrix that follows. For
                     // example, 5 means write 5, then 5 means, then 25 variances row by row. The
                     // variance array must be at least that large.
-                    bufferfile.Write(m.Length); //note: should always match # parameters (failover)
-                    for (int i = 0; i < m.Length; ++i)
-                        bufferfile.Write(m[i]);
-                    for (int i = 0; i < m.Length; ++i)
-                        for (int j = 0; j < m.Length; ++j)
-                            bufferfile.Write(v[i, j]);
+                    bufferfile.Write(adblMeans.Length); //note: should always match # parameters (failover)
+                    for (int i = 0; i < adblMeans.Length; ++i)
+                        bufferfile.Write(adblMeans[i]);
+                    for (int i = 0; i < adblMeans.Length; ++i)
+                        for (int j = 0; j < adblMeans.Length; ++j)
+                            bufferfile.Write(adblVariances[i, j]);
                 }
 
                 byte[] bytebuffer = bufferfile.BufferContents;
@@ -632,11 +632,11 @@ namespace CBCHBWin.CBCHBProject
                                     // by 4 attributes give 12 values, with concept j, attribute k
                                     // at j*4+k.
                                     double[] data = new double[task.NumConcepts * task.NumAttributes];
-                                    int i2 = 0;
+                                    int iData = 0;
                                     for (int j = 0; j < task.NumConcepts; ++j)
                                     {
                                         for (int k = 0; k < task.NumAttributes; ++k)
-                                            data[i2++] = task.Concepts[j, k];
+                                            data[iData++] = task.Concepts[j, k];
                                     }
                                     double[] adblResponses = task.Responses;
                                     if (!buildserver.PrepTask(task.NumConcepts, task.NumAttributes, CBCBuildHelpers.ConvertNoneOption(task.NoneOption), ref data, ref adblResponses, CBCBuildHelpers.ConvertDualNoneResponse(task.DualResponseChoice), ref strError))
@@ -716,14 +716,14 @@ namespace CBCHBWin.CBCHBProject
                             int iNumRespondents = 0, iNumParameters = 0, iNumCovariates = 0, iNumIterations = 0;
                             bCompatible = RestartFile.Read(strRestartFile, ref iNumRespondents, ref iNumParameters, ref iNumCovariates, ref iNumIterations);
                             // With no covariates the restart data hold one covariate column, the
-                            // intercept. So c is 1 unless covariates are used.
-                            int c = 1;
+                            // intercept. So iCovariates is 1 unless covariates are used.
+                            int iCovariates = 1;
                             if (project.AlphaMatrixInfo.GetAlphaMatrixType() == AlphaMatrixTypes.Covariates)
-                                c = project.AlphaMatrixInfo.NumCodedCovariates;
+                                iCovariates = project.AlphaMatrixInfo.NumCodedCovariates;
                             // Restart data are offered only when the respondent, parameter and
                             // covariate counts all match this build. For example, a file from 300
                             // respondents does not match a build that added 250.
-                            if (bCompatible && iNumRespondents == iRespTotal && iNumParameters == iParameters && iNumCovariates == c)
+                            if (bCompatible && iNumRespondents == iRespTotal && iNumParameters == iParameters && iNumCovariates == iCovariates)
                             {
                                 //Compatible
                                 string strMessageCompatible = string.Format("A compatible restart file is available containing {0} iterations.  Would you like to use these data in estimation?", iNumIterations);
@@ -1060,9 +1060,7 @@ namespace CBCHBWin.CBCHBProject
 
         public string GetProjectFileName()
         {
-            // Returns a copy, so callers cannot change the stored path through the returned
-            // string.
-            return string.Copy(this.strProjectFile);
+            return this.strProjectFile;
         }
 
         public string GetProjectPath()
@@ -1104,13 +1102,11 @@ namespace CBCHBWin.CBCHBProject
                         return result;
                 }
 
-                CBCHBProjectParams_v5_0_0 params_v5_0_0 = Parameters;
-
                 XmlSerializer serializer = new XmlSerializer(typeof(CBCHBProjectParams_v5_0_0), "CBCHBProject");
                 // The file is overwritten in place, always in the v5 format.
                 XmlTextWriter writer = new XmlTextWriter(GetProjectFileName(), Encoding.UTF8);
                 writer.Formatting = Formatting.Indented;
-                serializer.Serialize(writer, params_v5_0_0);
+                serializer.Serialize(writer, Parameters);
 
                 writer.Close();
 
@@ -1486,7 +1482,7 @@ namespace CBCHBWin.CBCHBProject
         {
             if (!bUIInitialize)
             {
-                this.bIsDirty |= true;
+                this.bIsDirty = true;
 
                 if (DirtyChanged != null)
                     DirtyChanged(this, bIsDirty == true ? DirtyEventArgs.Dirty : DirtyEventArgs.NotDirty);

@@ -31,9 +31,7 @@ namespace CBCHBWin.CBCHBProject
 
             if(fDataRequired)
             {
-                // Assumes the project data is CBC data; any other type gives null here and the
-                // next call fails.
-                BRASATEC.Data.CBC.ICBCData data=project.DataInfo as BRASATEC.Data.CBC.ICBCData;
+                BRASATEC.Data.CBC.ICBCData data=project.DataInfo;
                 data.OpenDataFile();
 
                 for(int nAttribute=0;nAttribute<nAttributeCount;++nAttribute)
@@ -82,7 +80,7 @@ namespace CBCHBWin.CBCHBProject
                     {
                         // Coded levels are written as their 1-based position, so three levels
                         // become 1, 2, 3.
-                        dAttributeLevels[nLevel]=(double)(nLevel+1);
+                        dAttributeLevels[nLevel]=nLevel+1;
                     }
                     break;
                 case BRASATEC.Data.ConjointAttributes.AttributeCodingMethod.Linear:
@@ -118,24 +116,24 @@ namespace CBCHBWin.CBCHBProject
     /// </summary>
     internal class CBCHBStatusHelper : CoCBCHBEngineLib.ICBCHBStatus
     {
-        private BRASATEC.Application.IStatus IStatus;
-        public CBCHBStatusHelper(BRASATEC.Application.IStatus IStatus)
+        private BRASATEC.Application.IStatus status;
+        public CBCHBStatusHelper(BRASATEC.Application.IStatus status)
         {
-            this.IStatus=IStatus;
+            this.status=status;
         }
 
         public void SetStatusMessage(string bstrMsg)
         {
-            if(IStatus!=null)
+            if(status!=null)
             {
-                IStatus.SetMessage(bstrMsg);
+                status.SetMessage(bstrMsg);
             }
         }
 
         public bool CheckForCancel()
         {
             // With no status object, cancel is never reported.
-            return (IStatus!=null && IStatus.CheckForCancel());
+            return (status!=null && status.CheckForCancel());
         }
     }
 

@@ -10,15 +10,15 @@ namespace BRASATEC.Analysis.CBC.HB
     /// </summary>
     internal class CBCHBStatusHelper : ICBCHBStatus	
     {	
-	    private IStatus IStatus;
+	    private IStatus status;
     	
-	    public CBCHBStatusHelper(IStatus IStatus) { this.IStatus = IStatus; }
+	    public CBCHBStatusHelper(IStatus status) { this.status = status; }
 	    public void SetStatusMessage(String bstrMsg) {
-		    if (IStatus != null) { IStatus.SetMessage(bstrMsg); }
+		    if (status != null) { status.SetMessage(bstrMsg); }
 	    }
 	    /// <summary>
 	    /// With no status object the engine never sees a cancel.
 	    /// </summary>
-	    public bool CheckForCancel() { return ((IStatus != null) && (IStatus.CheckForCancel())); }
+	    public bool CheckForCancel() { return ((status != null) && (status.CheckForCancel())); }
     }
 }
