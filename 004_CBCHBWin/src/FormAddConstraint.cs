@@ -222,7 +222,7 @@ namespace CBCHBWin
 					{
 						if (this.listBoxSelectLevel2.SelectedIndex > -1)
 						{
-							// For NominalTheoretical attributes, entries from index 2 on map to a
+							// For part-worth attributes, entries from index 2 on map to a
 							// level index. Nothing is added until a second level is chosen.
 							int iOption = this.aiIndicesToOption[this.listBoxSelectOption.SelectedIndex];
 							int iLevel2 = this.aiIndicesToLevel2[this.listBoxSelectLevel2.SelectedIndex];
@@ -436,7 +436,7 @@ namespace CBCHBWin
 				return null;
 			}
 
-			// This relies on CreateOptionList mapping option i+2 to level i for NominalTheoretical
+			// This relies on CreateOptionList mapping option i+2 to level i for part-worth
 			// attributes.
 			int iLevel1 = this.listBoxSelectOption.SelectedIndex - 2;
 
@@ -445,14 +445,14 @@ namespace CBCHBWin
 			{
 				case AttributeCodingMethod.PartWorth:
 				{
-					ArrayList al = new ArrayList();
+					ArrayList alLevels = new ArrayList();
 					int nLevels = this.IProject.AttributeInfo.GetAttributeLevelCount(iAtt);
 					
 					for (int i = 0; i < nLevels; i++)
 					{
 						if (i != iLevel1)
 						{
-							al.Add(i);
+							alLevels.Add(i);
 						}
 					}
 
@@ -464,7 +464,7 @@ namespace CBCHBWin
 					int j;
 					for (int i = 0; i < nLevels-1; i++)
 					{
-						j = (int) al[i];
+						j = (int) alLevels[i];
 						asLevels[i] = this.IProject.AttributeInfo.GetAttributeLevelLabel(iAtt, j);
 						this.aiIndicesToLevel2[i] = j;
 					}

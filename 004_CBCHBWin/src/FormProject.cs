@@ -1152,7 +1152,7 @@ namespace CBCHBWin
 		}
 		#endregion
 
-		#region SWT
+		#region Win32
 		[System.Runtime.InteropServices.DllImport("user32.dll")]
 		private static extern int	EnableWindow( IntPtr hWnd, int bEnable );
 		#endregion
@@ -1182,8 +1182,8 @@ namespace CBCHBWin
 		{
 			// Snapshot of the dirty flag, restored at the end of Load so that merely displaying
 			// the project does not mark it changed.
-			bool bTemp;
-			bTemp = bIsDirty;
+			bool bWasDirty;
+			bWasDirty = bIsDirty;
 			IProject.UIInitialize(true);
 
 			// Get all the settings for this project
@@ -1222,16 +1222,16 @@ namespace CBCHBWin
 			nTasks = IProject.TaskListInfo.GetTaskCount();
 			for(j=0; j<nTasks; j++)
 			{
-				ListViewItem i;
-				i = new ListViewItem(new string[] {
+				ListViewItem item;
+				item = new ListViewItem(new string[] {
 													  IProject.TaskListInfo.GetTaskLabel(j),
 													  IProject.TaskListInfo.GetTaskType(j).ToString()
 												  }
 						);
 				// The check state is set before the item is added to the list.
-				i.Checked = IProject.TaskListInfo.GetIncludeTask(j);
+				item.Checked = IProject.TaskListInfo.GetIncludeTask(j);
 
-				listViewTaskList.Items.Add(i);
+				listViewTaskList.Items.Add(item);
 			}
 
 			// Both settings controls report their own edits through DirtyChanged, which feeds the
@@ -1251,7 +1251,7 @@ namespace CBCHBWin
 			// Filling the controls above fires the notes and data-file change handlers, which OR
 			// their results into bIsDirty. Restoring the saved value keeps the dirty state the
 			// project had when the window opened.
-			bIsDirty = bTemp;
+			bIsDirty = bWasDirty;
 			IProject.UIInitialize(false);
 		}
 
@@ -1877,7 +1877,7 @@ namespace CBCHBWin
 			string sLabel = string.Format("Level{0}", listViewLevelInfo.Items.Count+1);
 			// Each new level gets the next ordinal as both its name and its value. With three
 			// levels, the new one is "Level4" with value 4.
-			double dbLevelValue = (double)listViewLevelInfo.Items.Count+1;
+			double dbLevelValue = listViewLevelInfo.Items.Count+1;
 
 			bIsDirty |= IProject.AttributeInfo.AddAttributeLevel(
 				listViewAttributes.SelectedIndices[0], sLabel, dbLevelValue);
