@@ -61,11 +61,11 @@ namespace BRASATEC.Data.ConjointAttributes
     /// </summary>
     public int CompareTo(object obj)
     {
-      AttributeInteraction amout = obj as AttributeInteraction;
-      if (this.Attribute1 < amout.Attribute1) return -1;
-      else if (this.Attribute1 > amout.Attribute1) return 1;
-      else if (this.Attribute2 < amout.Attribute2) return -1;
-      else if (this.Attribute2 > amout.Attribute2) return 1;
+      AttributeInteraction other = obj as AttributeInteraction;
+      if (this.Attribute1 < other.Attribute1) return -1;
+      else if (this.Attribute1 > other.Attribute1) return 1;
+      else if (this.Attribute2 < other.Attribute2) return -1;
+      else if (this.Attribute2 > other.Attribute2) return 1;
       else return 0;
     }
   }

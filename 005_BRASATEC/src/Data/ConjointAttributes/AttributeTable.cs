@@ -307,7 +307,7 @@ namespace BRASATEC.Data.ConjointAttributes
 
     #endregion
 
-    #region ISupportsDirtyEvents
+    #region ISupportDirtyEvents
 
     public event DirtyEventHandler DirtyChanged;
 
@@ -318,7 +318,7 @@ namespace BRASATEC.Data.ConjointAttributes
     /// <summary>
     /// DirtyChanged is raised on every call, even when the table was already dirty.
     /// </summary>
-    public void SetDirty() { bool bWasDirty = this.bIsDirty; this.bIsDirty = true; if (DirtyChanged != null) DirtyChanged(this, this.bIsDirty ? DirtyEventArgs.Dirty : DirtyEventArgs.NotDirty); }
+    public void SetDirty() { this.bIsDirty = true; if (DirtyChanged != null) DirtyChanged(this, this.bIsDirty ? DirtyEventArgs.Dirty : DirtyEventArgs.NotDirty); }
     public void ClearDirty() { this.bIsDirty = false; if (DirtyChanged != null) DirtyChanged(this, this.bIsDirty ? DirtyEventArgs.Dirty : DirtyEventArgs.NotDirty); }
 
     /// <summary>
@@ -339,7 +339,7 @@ namespace BRASATEC.Data.ConjointAttributes
 
     #endregion
 
-    #region ISupportsErrorQueries
+    #region ISupportErrorQueries
 
     /// <summary>
     /// An empty table yields a single error, and interactions are still checked afterwards.
